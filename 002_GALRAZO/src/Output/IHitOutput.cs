@@ -1,0 +1,12 @@
+namespace GALRAZO.Output
+{
+    /// <summary>
+    /// Destination for detected hits; Stop ends any further sending.
+    /// </summary>
+    public interface IHitOutput
+    {
+        void Send(EventArgsHit hit);
+
+        void Stop();
+    }
+}
