@@ -1,6 +1,4 @@
 using System.ComponentModel;
-using GALRAZO.Common;
-using GALRAZO.Enums;
 using GALRAZO.Datastore;
 using GALRAZO.Data;
 

@@ -1,8 +1,4 @@
 using Common;
-using Common.EQ;
-using Common.EQEMU;
-using Common.EQEMuLogParser;
-using Common.EQTimer;
 using GALRAZO.Output;
 using GALRAZO.Properties;
 using System;

@@ -34,7 +34,6 @@ namespace GALRAZO {
             // trace are shown.
             try {
                 Application.EnableVisualStyles();
-                Application.SetHighDpiMode(HighDpiMode.SystemAware);
                 Application.SetCompatibleTextRenderingDefault(false);
                 Application.Run(new Main());
             } catch (Exception ex) {

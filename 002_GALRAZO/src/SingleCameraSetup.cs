@@ -6,7 +6,6 @@ using Emgu.CV.Structure;
 using Color = System.Drawing.Color;
 using Timer = System.Timers.Timer;
 using Emgu.CV.CvEnum;
-using System.Text.Json;
 using System.Windows.Forms;
 using Newtonsoft.Json;
 

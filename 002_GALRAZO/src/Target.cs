@@ -447,7 +447,7 @@ namespace GALRAZO {
 		}
 
 		private void label1_Click(object sender, EventArgs e) {
-			var allValues = Enum.GetValues<DisplayMode>().ToList();
+			var allValues = Enum.GetValues(typeof(DisplayMode)).Cast<DisplayMode>().ToList();
 			// After the last mode, FirstOrDefault yields the default value, Original, so the modes
 			// cycle.
 			displaymode = allValues

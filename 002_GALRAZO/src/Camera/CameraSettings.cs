@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Data.SqlTypes;
 using System.Drawing;
 using System.Linq;
-using System.Text.Json;
 
 namespace GALRAZO.Camera
 {
