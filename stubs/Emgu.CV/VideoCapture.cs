@@ -3,9 +3,11 @@
 // protocols. A stream reports no frame count, so readers treat it as live.
 using System;
 using System.IO;
-using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Drawing;
 using Emgu.CV.CvEnum;
+using Emgu.CV.Structure;
 using Cv = OpenCvSharp;
 
 namespace Emgu.CV
@@ -13,7 +15,7 @@ namespace Emgu.CV
     public class VideoCapture : IDisposable
     {
         private readonly Cv.VideoCapture file;
-        private readonly WebResponse response;
+        private readonly TcpClient client;
         private readonly Stream stream;
 
         public VideoCapture(string source)
@@ -22,15 +24,19 @@ namespace Emgu.CV
             {
                 try
                 {
-                    var request = WebRequest.Create(source);
-                    request.Timeout = 5000;
-                    response = request.GetResponse();
-                    stream = response.GetResponseStream();
-                    stream.ReadTimeout = 5000;
+                    var uri = new Uri(source);
+                    client = new TcpClient(uri.Host, uri.Port) { ReceiveTimeout = 5000 };
+                    stream = new BufferedStream(client.GetStream());
+                    var request = Encoding.ASCII.GetBytes($"GET {uri.PathAndQuery} HTTP/1.0\r\nHost: {uri.Authority}\r\n\r\n");
+                    stream.Write(request, 0, request.Length);
+                    stream.Flush();
+                    if (readLine()?.Contains(" 200") != true)
+                        throw new IOException("No stream at " + source);
                 }
-                catch (WebException)
+                catch (Exception)
                 {
-                    response = null;
+                    client?.Close();
+                    stream = null;
                 }
             }
             else
@@ -58,10 +64,14 @@ namespace Emgu.CV
                 var jpeg = readPart();
                 if (jpeg == null)
                     return false;
-                var decoded = Cv.Cv2.ImDecode(jpeg, Cv.ImreadModes.Color);
-                mat.CvMat.Dispose();
-                mat.CvMat = decoded;
-                return !decoded.Empty();
+                // Decoded by GDI+: once Windows Forms has loaded it, OpenCV's own JPEG decoder
+                // returns empty images.
+                using (var bitmap = new Bitmap(new MemoryStream(jpeg)))
+                {
+                    mat.CvMat.Dispose();
+                    mat.CvMat = bitmap.ToImage<Bgr, byte>().CvMat;
+                }
+                return !mat.IsEmpty;
             }
             catch (Exception)
             {
@@ -114,7 +124,7 @@ namespace Emgu.CV
         {
             file?.Dispose();
             stream?.Dispose();
-            response?.Close();
+            client?.Close();
         }
     }
 }
