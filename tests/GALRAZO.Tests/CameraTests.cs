@@ -1,0 +1,48 @@
+using System.IO;
+using System.Threading;
+using GALRAZO.Camera;
+
+namespace GALRAZO.Tests
+{
+    public class CameraTests
+    {
+        [Fact]
+        public void AVideoFileGivesFramesStampedFromFileStartTimeThenADisconnect()
+        {
+            var settings = new CameraSettings { Url = Path.GetFullPath("../../../../data/lanes.mp4") };
+            var reader = CameraFactory.getReader(settings);
+            reader.Settings = settings;
+            var start = new DateTime(2026, 3, 1, 10, 0, 0);
+            reader.FileStartTime = start;
+            var times = new List<DateTime>();
+            var disconnected = new ManualResetEvent(false);
+            reader.Frame += (s, e) => { lock (times) times.Add(e.Time); };
+            reader.CameraConnected += (s, e) => { if (!e.Connected) disconnected.Set(); };
+            reader.Start();
+
+            Assert.True(disconnected.WaitOne(60000));
+            Assert.Equal(start.AddSeconds(0.1), times.First());
+            Assert.True(times.Count > 30);
+            Assert.All(times.Zip(times.Skip(1), (a, b) => b - a), gap => Assert.True(gap > TimeSpan.Zero));
+            Assert.InRange(times.Last(), start.AddSeconds(19), start.AddSeconds(20));
+        }
+
+        [Fact]
+        public void SettingsAreReadFromWhatMainSavesAndFromGetJSON()
+        {
+            var camera = new CameraSettings { Url = "http://cam", FirstLane = 3, LastLane = 4, Gap = 2, Width = 134, VASTServer = "vast", VASTCameraID = 7, Reader = "Emgu" };
+            camera.TargetLocations[3] = new List<Point> { new Point(10, 20), new Point(30, 20) };
+            camera.TargetLocations[4] = new List<Point> { new Point(50, 21) };
+
+            var fromMain = CameraSettings.buildFromJSON(Newtonsoft.Json.JsonConvert.SerializeObject(new List<CameraSettings> { camera })).Single();
+            var fromGetJSON = CameraSettings.buildFromJSON("[" + camera.getJSON() + "]").Single();
+
+            foreach (var read in new[] { fromMain, fromGetJSON })
+            {
+                Assert.Equal(new object[] { "http://cam", 3, 4, 2, 134, "vast", 7, "Emgu" }, new object[] { read.Url, read.FirstLane, read.LastLane, read.Gap, read.Width, read.VASTServer, read.VASTCameraID, read.Reader });
+                Assert.Equal(camera.TargetLocations[3], read.TargetLocations[3]);
+                Assert.Equal(camera.TargetLocations[4], read.TargetLocations[4]);
+            }
+        }
+    }
+}
