@@ -9,12 +9,9 @@ namespace GALRAZO.Extensions
         /// </summary>
         public static Bitmap CopyToNewBPP(this Bitmap source, PixelFormat format)
         {
-            var copy = new Bitmap(source.Width, source.Height, format);
-            using (var g = Graphics.FromImage(copy))
-            {
-                g.DrawImage(source, new Rectangle(0, 0, source.Width, source.Height));
-            }
-            return copy;
+            // Clone converts the pixels; under Mono a 24 bpp bitmap drawn into with Graphics does
+            // not show unscaled on screen, while a cloned one does.
+            return source.Clone(new Rectangle(0, 0, source.Width, source.Height), format);
         }
 
         /// <summary>
@@ -23,14 +20,16 @@ namespace GALRAZO.Extensions
         /// </summary>
         public static Bitmap CopyToNewBPP(this Bitmap source, int width, int height, Point center, PixelFormat format)
         {
-            var copy = new Bitmap(Math.Max(1, width), Math.Max(1, height), format);
-            using (var g = Graphics.FromImage(copy))
+            using (var canvas = new Bitmap(Math.Max(1, width), Math.Max(1, height)))
             {
-                g.Clear(Color.Black);
-                var region = new Rectangle(center.X - width / 2, center.Y - height / 2, width, height);
-                g.DrawImage(source, new Rectangle(0, 0, width, height), region, GraphicsUnit.Pixel);
+                using (var g = Graphics.FromImage(canvas))
+                {
+                    g.Clear(Color.Black);
+                    var region = new Rectangle(center.X - width / 2, center.Y - height / 2, width, height);
+                    g.DrawImage(source, new Rectangle(0, 0, width, height), region, GraphicsUnit.Pixel);
+                }
+                return canvas.CopyToNewBPP(format);
             }
-            return copy;
         }
     }
 }
