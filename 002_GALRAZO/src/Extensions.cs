@@ -9,9 +9,7 @@ namespace GALRAZO.Extensions
         /// </summary>
         public static Bitmap CopyToNewBPP(this Bitmap source, PixelFormat format)
         {
-            // Clone converts the pixels; under Mono a 24 bpp bitmap drawn into with Graphics does
-            // not show unscaled on screen, while a cloned one does.
-            return source.Clone(new Rectangle(0, 0, source.Width, source.Height), format);
+            return source.CopyToNewBPP(source.Width, source.Height, new Point(source.Width / 2, source.Height / 2), format);
         }
 
         /// <summary>
@@ -28,7 +26,9 @@ namespace GALRAZO.Extensions
                     var region = new Rectangle(center.X - width / 2, center.Y - height / 2, width, height);
                     g.DrawImage(source, new Rectangle(0, 0, width, height), region, GraphicsUnit.Pixel);
                 }
-                return canvas.CopyToNewBPP(format);
+                // Drawn at 32 bpp and converted by Clone: under Mono a bitmap made at 24 bpp does not
+                // show unscaled on screen.
+                return canvas.Clone(new Rectangle(0, 0, canvas.Width, canvas.Height), format);
             }
         }
     }
