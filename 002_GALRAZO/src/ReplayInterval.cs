@@ -54,8 +54,9 @@ namespace GALRAZO
         {
             try
             {
-                var from = dtpFrom.Value;
-                var to = this.dtpTo.Value;
+                // The pickers show times only; the span asked for is today at those times.
+                var from = DateTime.Today.Add(dtpFrom.Value.TimeOfDay);
+                var to = DateTime.Today.Add(this.dtpTo.Value.TimeOfDay);
                 // Combo items are added in Settings order, so the selected index is also the
                 // Settings index.
                 var cameraurl = Settings[cbCamera.SelectedIndex].Url;
@@ -176,8 +177,8 @@ namespace GALRAZO
             var settings = currentSettings;
             for (int lane = settings.LastLane; lane >= settings.FirstLane; lane--)
             {
-                // Needs LastLane - FirstLane + 1 targets, as built by addCamera.
-                var target = targets[(settings.LastLane - lane)];
+                // Needs LastLane - FirstLane + 1 targets, as built by addCamera from FirstLane up.
+                var target = targets[(lane - settings.FirstLane)];
 
                 // A failed lane is skipped for the rest of the run.
                 if (target.Failed)

@@ -1,0 +1,60 @@
+using System.IO;
+using System.Net;
+using System.Threading;
+using GALRAZO.Camera;
+
+namespace GALRAZO.Tests
+{
+    public class ReplayTests
+    {
+        [Fact]
+        public void NVRReaderLogsInExportsAndDownloadsTheRecording()
+        {
+            var recording = Path.GetFullPath("../../../../data/lanes.mp4");
+            var address = $"127.0.0.1:{OutputTests.FreePort()}";
+            var nvr = new NVR.NvrServer(address, "admin", "Secret", new Dictionary<int, (string, string)> { { 4, ("http://127.0.0.1:8091/cam.mjpg", recording) } });
+            nvr.Start();
+            try
+            {
+                var wrong = Assert.Throws<WebException>(() => NVRReader.NVRReader.Login(address, "admin", "wrong"));
+                Assert.Equal(HttpStatusCode.Unauthorized, ((HttpWebResponse)wrong.Response).StatusCode);
+
+                NVRReader.NVRReader.Login(address, "admin", "Secret");
+                var job = NVRReader.NVRReader.StartExport("http://127.0.0.1:8091/cam.mjpg", DateTime.Now.AddMinutes(-1), 30);
+                Assert.True(NVRReader.NVRReader.CheckJob(job));
+                Assert.Equal(File.ReadAllBytes(recording), NVRReader.NVRReader.DownloadJob(job));
+            }
+            finally
+            {
+                nvr.Stop();
+            }
+        }
+
+        [Fact]
+        public void AnOutageIsQueuedUntilReplayedAndAShortOneIsSkipped()
+        {
+            var replayer = new Replayer { NVRIp = "127.0.0.1:1" };
+            var done = new ManualResetEvent(false);
+            replayer.ReplayDone += (s, e) => { if (e.Data == "http://cam") done.Set(); };
+            var reader = CameraFactory.getReader(new CameraSettings());
+            reader.Settings = new CameraSettings { Url = "http://cam" };
+            try
+            {
+                reader.LastFrame = DateTime.Now;
+                replayer.Update(reader);
+                Assert.True(replayer.IsInQueue(reader));
+
+                reader.Settings.Connected = true;
+                reader.LastFrame = reader.LastFrame.AddSeconds(1.5);
+                replayer.Update(reader);
+
+                Assert.True(done.WaitOne(10000));
+                Assert.False(replayer.IsInQueue(reader));
+            }
+            finally
+            {
+                replayer.Exiting = true;
+            }
+        }
+    }
+}
