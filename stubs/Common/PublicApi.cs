@@ -12,7 +12,7 @@ namespace Common.DAO
     {
         public static PublicApi Instance { get; } = new PublicApi();
 
-        public string BaseUrl { get; set; } = "http://devices.example:5050";
+        private const string BaseUrl = "http://devices.example:5050";
 
         /// <summary>
         /// Returns the reply body; a failed request throws.

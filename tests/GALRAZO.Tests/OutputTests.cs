@@ -1,7 +1,10 @@
+using System.Diagnostics;
 using System.IO;
+using System.IO.Ports;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using GALRAZO.Output;
 
 namespace GALRAZO.Tests
@@ -40,6 +43,39 @@ namespace GALRAZO.Tests
             finally
             {
                 output.Stop();
+            }
+        }
+
+        [Fact]
+        public void SerialOutputWritesALinePerHitToAPseudoTerminal()
+        {
+            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+            var socat = Process.Start("socat", $"pty,raw,echo=0,link={dir}/port pty,raw,echo=0,link={dir}/other");
+            try
+            {
+                for (int i = 0; i < 50 && !File.Exists($"{dir}/other"); i++)
+                    Thread.Sleep(100);
+                var output = new SerialOutput($"{dir}/port", 9600, Parity.None, 8, StopBits.One);
+                var log = new List<string>();
+                output.Log += (s, e) => log.Add(e.Data);
+                output.Start();
+                var time = new DateTime(2026, 1, 2, 14, 3, 7);
+                output.Send(new EventArgsHit { Lane = 3, TargetNumber = 2, Time = time, Hits = "01000" });
+                output.Send(new EventArgsHit { Lane = 3, TargetNumber = 0, Time = time, Hits = "01000" });
+                output.Send(new EventArgsHit { Lane = 4, TargetNumber = 5, Time = time.AddSeconds(3), Hits = "00001" });
+                output.Stop();
+
+                using (var other = new StreamReader(new FileStream($"{dir}/other", FileMode.Open, FileAccess.Read)))
+                {
+                    var lines = Task.Run(() => new[] { other.ReadLine(), other.ReadLine() });
+                    Assert.True(lines.Wait(5000));
+                    Assert.Equal(new[] { "14:03:07 3 2", "14:03:10 4 5" }, lines.Result);
+                }
+                Assert.Equal(new[] { "Serial connected", "Serial disconnected" }, log);
+            }
+            finally
+            {
+                socat.Kill();
             }
         }
     }
