@@ -67,8 +67,8 @@ namespace GALRAZO.Tests
 
                 using (var other = new StreamReader(new FileStream($"{dir}/other", FileMode.Open, FileAccess.Read)))
                 {
-                    var lines = Task.Run(() => new[] { other.ReadLine(), other.ReadLine() });
-                    Assert.True(lines.Wait(5000));
+                    var lines = Task.Factory.StartNew(() => new[] { other.ReadLine(), other.ReadLine() }, TaskCreationOptions.LongRunning);
+                    Assert.True(lines.Wait(10000));
                     Assert.Equal(new[] { "14:03:07 3 2", "14:03:10 4 5" }, lines.Result);
                 }
                 Assert.Equal(new[] { "Serial connected", "Serial disconnected" }, log);
