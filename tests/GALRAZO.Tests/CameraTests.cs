@@ -28,21 +28,17 @@ namespace GALRAZO.Tests
         }
 
         [Fact]
-        public void SettingsAreReadFromWhatMainSavesAndFromGetJSON()
+        public void SettingsAreReadFromWhatMainSaves()
         {
             var camera = new CameraSettings { Url = "http://cam", FirstLane = 3, LastLane = 4, Gap = 2, Width = 134, VASTServer = "vast", VASTCameraID = 7, Reader = "Emgu" };
             camera.TargetLocations[3] = new List<Point> { new Point(10, 20), new Point(30, 20) };
             camera.TargetLocations[4] = new List<Point> { new Point(50, 21) };
 
-            var fromMain = CameraSettings.buildFromJSON(Newtonsoft.Json.JsonConvert.SerializeObject(new List<CameraSettings> { camera })).Single();
-            var fromGetJSON = CameraSettings.buildFromJSON("[" + camera.getJSON() + "]").Single();
+            var read = CameraSettings.buildFromJSON(Newtonsoft.Json.JsonConvert.SerializeObject(new List<CameraSettings> { camera })).Single();
 
-            foreach (var read in new[] { fromMain, fromGetJSON })
-            {
-                Assert.Equal(new object[] { "http://cam", 3, 4, 2, 134, "vast", 7, "Emgu" }, new object[] { read.Url, read.FirstLane, read.LastLane, read.Gap, read.Width, read.VASTServer, read.VASTCameraID, read.Reader });
-                Assert.Equal(camera.TargetLocations[3], read.TargetLocations[3]);
-                Assert.Equal(camera.TargetLocations[4], read.TargetLocations[4]);
-            }
+            Assert.Equal(new object[] { "http://cam", 3, 4, 2, 134, "vast", 7, "Emgu" }, new object[] { read.Url, read.FirstLane, read.LastLane, read.Gap, read.Width, read.VASTServer, read.VASTCameraID, read.Reader });
+            Assert.Equal(camera.TargetLocations[3], read.TargetLocations[3]);
+            Assert.Equal(camera.TargetLocations[4], read.TargetLocations[4]);
         }
     }
 }

@@ -71,32 +71,13 @@ namespace GALRAZO.Camera
 
         /// <summary>
         /// Parses a JSON array of settings; Json.NET can read the quoted numbers that getJSON
-        /// writes. Points are read both as the "x, y" text that Json.NET writes and as the x/y
-        /// objects that getJSON writes.
+        /// writes.
         /// </summary>
         internal static List<CameraSettings> buildFromJSON(string json)
         {
-            var settings = JsonConvert.DeserializeObject<List<CameraSettings>>(json, new PointReader());
+            var settings = JsonConvert.DeserializeObject<List<CameraSettings>>(json);
 
             return settings;
-        }
-
-        private class PointReader : JsonConverter<Point>
-        {
-            public override bool CanWrite => false;
-
-            public override Point ReadJson(JsonReader reader, Type objectType, Point existingValue, bool hasExistingValue, JsonSerializer serializer)
-            {
-                if (reader.TokenType == JsonToken.String)
-                    return (Point)new PointConverter().ConvertFromInvariantString((string)reader.Value);
-                var o = Newtonsoft.Json.Linq.JObject.Load(reader);
-                return new Point((int)o["x"], (int)o["y"]);
-            }
-
-            public override void WriteJson(JsonWriter writer, Point value, JsonSerializer serializer)
-            {
-                throw new NotSupportedException();
-            }
         }
     }
 }
