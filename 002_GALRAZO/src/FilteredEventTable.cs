@@ -134,6 +134,9 @@ namespace GALRAZO
 
             lock (datalock)
             {
+                // Mono keeps the current row when the list is swapped, even past the end of a
+                // shorter one.
+                source.Position = Math.Min(source.Position, filteredData.Count - 1);
                 source.DataSource = filteredData;
                 source.ResetBindings(false);
             }
