@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using log4net;
 
@@ -124,7 +125,8 @@ namespace NVRReader
 
         public static string StartExport(string ip, DateTime start, int seconds)
         {
-            return startExport(channels.Where(c => ip.Contains(c.Value.address)).Select(c => c.Key).First(), start, seconds);
+            // The channel address must match whole, so 192.168.1.1 does not pick the camera at 192.168.1.10.
+            return startExport(channels.Where(c => Regex.IsMatch(ip, @"(?<![\w.])" + Regex.Escape(c.Value.address) + @"(?![\w.])")).Select(c => c.Key).First(), start, seconds);
         }
         static Dictionary<int,channel> channels;
         public static string startExport(int channel, DateTime start, int seconds)
@@ -132,7 +134,7 @@ namespace NVRReader
             wc.Headers.Clear();
             wc.Headers.Add(HttpRequestHeader.Cookie, "_SID_=" + session._SID_ + "; username=" + session.username + "; mode=playback; saved_username=" + session.username);
             var start_s = (long)start.ToUniversalTime().Subtract(new DateTime(1970, 1, 1)).TotalSeconds*1000*1000;
-            var length = seconds * 1000 * 1000;
+            var length = (long)seconds * 1000 * 1000;
             return wc.UploadString("http://"+ip+"/fcgi-bin/operator/database.export_create", "channel=" + channel.ToString()
                 + "&start_time=" + start_s.ToString() + "&length=" + length.ToString() + "&format=3gp&filename=gogo.3gp");
         }

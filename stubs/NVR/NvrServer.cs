@@ -105,6 +105,10 @@ namespace NVR
             {
                 reply(context, JsonConvert.SerializeObject(channels.ToDictionary(c => c.Key, c => new { address = c.Value.address })));
             }
+            else if (path == "/fcgi-bin/operator/database.export_create" && long.Parse(fields["length"]) <= 0)
+            {
+                context.Response.StatusCode = 400;
+            }
             else if (path == "/fcgi-bin/operator/database.export_create")
             {
                 var ticket = Guid.NewGuid().ToString("N");

@@ -12,7 +12,7 @@ namespace GALRAZO.Tests
         {
             var recording = Path.GetFullPath("../../../../data/lanes.mp4");
             var address = $"127.0.0.1:{OutputTests.FreePort()}";
-            var nvr = new NVR.NvrServer(address, "admin", "Secret", new Dictionary<int, (string, string)> { { 4, ("http://127.0.0.1:8091/cam.mjpg", recording) } });
+            var nvr = new NVR.NvrServer(address, "admin", "Secret", new Dictionary<int, (string, string)> { { 3, ("127.0.0.1", Path.GetFullPath("xunit.runner.json")) }, { 4, ("127.0.0.10", recording) } });
             nvr.Start();
             try
             {
@@ -20,7 +20,8 @@ namespace GALRAZO.Tests
                 Assert.Equal(HttpStatusCode.Unauthorized, ((HttpWebResponse)wrong.Response).StatusCode);
 
                 NVRReader.NVRReader.Login(address, "admin", "Secret");
-                var job = NVRReader.NVRReader.StartExport("http://127.0.0.1:8091/cam.mjpg", DateTime.Now.AddMinutes(-1), 30);
+                // 40 minutes from the camera at .10, not the one at .1.
+                var job = NVRReader.NVRReader.StartExport("http://127.0.0.10:8091/cam.mjpg", DateTime.Now.AddMinutes(-40), 2400);
                 Assert.True(NVRReader.NVRReader.CheckJob(job));
                 Assert.Equal(File.ReadAllBytes(recording), NVRReader.NVRReader.DownloadJob(job));
             }
