@@ -55,7 +55,7 @@ namespace GALRAZO.Tests
         }
 
         [Fact]
-        public void AVersion0DatabaseIsUpgradedAndKeepsItsRows()
+        public void AVersion0DatabaseIsUpgradedAndKeepsItsRowsAndPictures()
         {
             var connection = typeof(SQLiteDS).GetField("dbConnection", BindingFlags.NonPublic | BindingFlags.Static);
             void close()
@@ -85,6 +85,7 @@ namespace GALRAZO.Tests
 
                 var row = SQLiteDS.GetResults(time.Date).Single();
                 Assert.Equal(new object[] { 6, "11111", 1, "", 0, time }, new object[] { row.Lane, row.HitStatus, row.ShootingGroup, row.VASTServer, row.VASTCameraID, row.Start });
+                Assert.Equal(new byte[] { 0 }, SQLiteDS.GetPictureData(row.Lane, row.Start, 0));
                 using (var check = new SQLiteConnection($"Data Source=\"{dbFile}\";Version=3;"))
                 {
                     check.Open();

@@ -91,15 +91,15 @@ namespace GALRAZO.Datastore
         private static int getDBVersion()
         {
             connect();
-            var c = new SQLiteCommand("SELECT name FROM sqlite_master WHERE type='table' AND name='Settings';", dbConnection);
-            var rdr = c.ExecuteReader();
-            if (!rdr.Read())
-                return 0;
+            using (var c = new SQLiteCommand("SELECT name FROM sqlite_master WHERE type='table' AND name='Settings';", dbConnection))
+            using (var rdr = c.ExecuteReader())
+                if (!rdr.Read())
+                    return 0;
 
-            c =  new SQLiteCommand("SELECT intValue FROM Settings WHERE settingName = 'VERSION';", dbConnection);
-            rdr = c.ExecuteReader();
-            if (rdr.Read())
-                return rdr.GetFieldValue<int>(0);
+            using (var c =  new SQLiteCommand("SELECT intValue FROM Settings WHERE settingName = 'VERSION';", dbConnection))
+            using (var rdr = c.ExecuteReader())
+                if (rdr.Read())
+                    return rdr.GetFieldValue<int>(0);
 
             return 0;
         }
@@ -206,11 +206,11 @@ namespace GALRAZO.Datastore
         /// </summary>
         public static List<HitData> GetResults(DateTime date)
         {
-            var c = new SQLiteCommand($"SELECT UID, Lane, Time, HitStatus, TargetNumber, ShootingGroup, VASTServer, VASTCameraID, StartTime FROM Hits WHERE Time > ? AND Time < ? AND TargetNumber = 0 ORDER BY Time ASC", dbConnection);
+            using var c = new SQLiteCommand($"SELECT UID, Lane, Time, HitStatus, TargetNumber, ShootingGroup, VASTServer, VASTCameraID, StartTime FROM Hits WHERE Time > ? AND Time < ? AND TargetNumber = 0 ORDER BY Time ASC", dbConnection);
             c.Parameters.AddWithValue("date", date);
             c.Parameters.AddWithValue("dateto", date.AddDays(1));
 
-            var rdr = c.ExecuteReader();
+            using var rdr = c.ExecuteReader();
             var r = new List<HitData>();
 
             while (rdr.Read())
@@ -234,10 +234,10 @@ namespace GALRAZO.Datastore
 
         public static List<HitData> GetResultsForShootingGroup(int sg)
         {
-            var c = new SQLiteCommand($"SELECT UID, Lane, Time, HitStatus, TargetNumber, ShootingGroup, VASTServer, VASTCameraID, StartTime FROM Hits WHERE ShootingGroup = ? ORDER BY Time ASC", dbConnection);
+            using var c = new SQLiteCommand($"SELECT UID, Lane, Time, HitStatus, TargetNumber, ShootingGroup, VASTServer, VASTCameraID, StartTime FROM Hits WHERE ShootingGroup = ? ORDER BY Time ASC", dbConnection);
             c.Parameters.AddWithValue("ShootingGroup", sg);
 
-            var rdr = c.ExecuteReader();
+            using var rdr = c.ExecuteReader();
             var r = new List<HitData>();
 
             while (rdr.Read())
@@ -275,10 +275,10 @@ namespace GALRAZO.Datastore
         /// </summary>
         public static byte[] GetPictureData(int lane, DateTime? start, int shooting)
         {
-            string sql = "SELECT Image FROM Hits WHERE Lane = ? AND StartTime like ? AND TargetNumber != 0 LIMIT 1 OFFSET ?";
+            string sql = "SELECT Image FROM Hits WHERE Lane = ? AND coalesce(StartTime, Time) like ? AND TargetNumber != 0 LIMIT 1 OFFSET ?";
             if (shooting == 0)
             {
-                sql = "SELECT Image FROM Hits WHERE Lane = ? AND StartTime like ? AND TargetNumber = ?";
+                sql = "SELECT Image FROM Hits WHERE Lane = ? AND coalesce(StartTime, Time) like ? AND TargetNumber = ?";
                 // Set to 1 so that the parameter below becomes 0, matching TargetNumber = 0.
                 shooting = 1;
             }
@@ -286,8 +286,9 @@ namespace GALRAZO.Datastore
 
             var c = new SQLiteCommand(sql, dbConnection);
             c.Parameters.AddWithValue("Lane", lane);
-            // Matches StartTime by its text to the second, with any trailing fraction allowed by
-            // the % wildcard. start must have a value.
+            // Matches StartTime, or Time where StartTime is NULL as the readers do, by its text to
+            // the second, with any trailing fraction allowed by the % wildcard. start must have a
+            // value.
             c.Parameters.AddWithValue("StartTime", start.Value.ToString("yyyy'-'MM'-'dd' 'HH':'mm':'ss'%'"));
             c.Parameters.AddWithValue("num", shooting - 1);
 
@@ -300,9 +301,9 @@ namespace GALRAZO.Datastore
         /// </summary>
         public static HitData? GetData(int id)
         {
-            var c = new SQLiteCommand($"SELECT UID, Lane, Time, HitStatus, TargetNumber, ShootingGroup, VASTServer, VASTCameraID, StartTime FROM Hits WHERE UID = ?", dbConnection);
+            using var c = new SQLiteCommand($"SELECT UID, Lane, Time, HitStatus, TargetNumber, ShootingGroup, VASTServer, VASTCameraID, StartTime FROM Hits WHERE UID = ?", dbConnection);
             c.Parameters.AddWithValue("UID", id);
-            var rdr = c.ExecuteReader();
+            using var rdr = c.ExecuteReader();
 
             while (rdr.Read())
             {
