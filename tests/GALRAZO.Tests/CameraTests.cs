@@ -28,7 +28,7 @@ namespace GALRAZO.Tests
         }
 
         [Fact]
-        public void SettingsAreReadFromWhatMainSaves()
+        public void SettingsAreReadFromWhatMainSavesAndFromGetJSON()
         {
             var camera = new CameraSettings { Url = "http://cam", FirstLane = 3, LastLane = 4, Gap = 2, Width = 134, VASTServer = "vast", VASTCameraID = 7, Reader = "Emgu" };
             camera.TargetLocations[3] = new List<Point> { new Point(10, 20), new Point(30, 20) };
@@ -39,6 +39,9 @@ namespace GALRAZO.Tests
             Assert.Equal(new object[] { "http://cam", 3, 4, 2, 134, "vast", 7, "Emgu" }, new object[] { read.Url, read.FirstLane, read.LastLane, read.Gap, read.Width, read.VASTServer, read.VASTCameraID, read.Reader });
             Assert.Equal(camera.TargetLocations[3], read.TargetLocations[3]);
             Assert.Equal(camera.TargetLocations[4], read.TargetLocations[4]);
+
+            camera.Url = @"C:\videos\lane ""3"".mp4";
+            Assert.Equal(camera.Url, CameraSettings.buildFromJSON("[" + camera.getJSON() + "]").Single().Url);
         }
     }
 }

@@ -38,8 +38,8 @@ namespace GALRAZO.Camera
         }
 
         /// <summary>
-        /// The JSON is built by hand: numbers are written as quoted strings and text is written
-        /// unescaped. Connected and Fps are left out.
+        /// The JSON is built by hand: numbers are written as quoted strings and text as escaped
+        /// JSON strings. Connected and Fps are left out.
         /// </summary>
         internal object getJSON()
         {
@@ -56,14 +56,14 @@ namespace GALRAZO.Camera
                 str = str.Substring(0, str.Length - 1);
 
             return $@"{{
-    ""Url"" : ""{this.Url}"",
+    ""Url"" : {JsonConvert.ToString(this.Url)},
     ""FirstLane"" : ""{this.FirstLane}"",
     ""LastLane"" : ""{this.LastLane}"",
     ""Gap"" : ""{this.Gap}"",
     ""Width"" : ""{this.Width}"",
-    ""VASTServer"" : ""{this.VASTServer}"",
+    ""VASTServer"" : {JsonConvert.ToString(this.VASTServer)},
     ""VASTCameraID"" : ""{this.VASTCameraID}"",
-    ""Reader"" : ""{this.Reader}"",
+    ""Reader"" : {JsonConvert.ToString(this.Reader)},
     ""TargetLocations"" : {{{str}}}
 }}";
 
