@@ -86,7 +86,7 @@ namespace GALRAZO
                 horizontalLineY++;
                 pbPreview.Refresh();
             }
-            else if (keyData == Keys.Left)
+            else if (keyData == Keys.Left && activeGroup != -1)
             {
                 if (activeGroup != -1)
                 {
@@ -101,7 +101,7 @@ namespace GALRAZO
                     pbPreview.Refresh();
                 }
             }
-            else if (keyData == Keys.Right)
+            else if (keyData == Keys.Right && activeGroup != -1)
             {
                 if (activeGroup != -1)
                 {
@@ -117,7 +117,7 @@ namespace GALRAZO
                     pbPreview.Refresh();
                 }
             }
-            else if (keyData == Keys.W)
+            else if (keyData == Keys.W && activeGroup != -1)
             {
                 if (activeGroup != -1)
                 {
@@ -136,7 +136,7 @@ namespace GALRAZO
                     pbPreview.Refresh();
                 }
             }
-            else if (keyData == Keys.N)
+            else if (keyData == Keys.N && activeGroup != -1)
             {
                 if (activeGroup != -1)
                 {
@@ -159,7 +159,8 @@ namespace GALRAZO
                 return base.ProcessCmdKey(ref msg, keyData);
             }
             // Returning true consumes the handled keys so that focused controls don't also receive
-            // them.
+            // them. Left, Right, W and N are handled only while a group is active, so they still
+            // reach a text box otherwise.
             return true;
         }
         private void tabControl1_Selecting(object sender, TabControlCancelEventArgs e)
@@ -262,7 +263,9 @@ namespace GALRAZO
                         v.Lane = i;
                         v.Dock = DockStyle.Fill;
                         v.MinimumSize = new Size();
-                        targetPanel.Controls.Remove(targetPanel.GetControlFromPosition((i - 1) % 3, (i - 1) / 3));
+                        var old = targetPanel.GetControlFromPosition((i - 1) % 3, (i - 1) / 3);
+                        targetPanel.Controls.Remove(old);
+                        old?.Dispose();
                         targetPanel.Controls.Add(v, (i - 1) % 3, (i - 1) / 3);
                     }
                     else
@@ -430,24 +433,28 @@ namespace GALRAZO
                 }
                 else if (lastTabPage == tpFineTune)
                 {
-                    for (int i = Settings.LastLane; i >= Settings.FirstLane; i--)
+                    // This runs on the reader's thread, so it reads the settings field: the Settings
+                    // property reads the URL box, a control of the UI thread.
+                    for (int i = settings.LastLane; i >= settings.FirstLane; i--)
                     {
                         // Assumes the control at index i - 1 of targetPanel is lane i's
                         // TargetFineTune; the cast throws for any other control.
                         var t = (TargetFineTune)targetPanel.Controls[i - 1];
-                        var first = Settings.TargetLocations[i].First();
-                        var last = Settings.TargetLocations[i].Last();
+                        var first = settings.TargetLocations[i].First();
+                        var last = settings.TargetLocations[i].Last();
                         // Crop size scales with the first-to-last pole span. For example, a span
                         // of 204 px gives w 268, h 68 and a left extension l of 32. The rectangle
                         // is vertically centred on the third pole.
                         var w = ((double)last.X - first.X) / 102 * 134;
                         var h = w / 134 * 34;
                         var l = w / 134 * 16;
-                        var r = new Rectangle((int)(Settings.TargetLocations[i][0].X - l), (int)(Settings.TargetLocations[i][2].Y - h / 2), (int)w, (int)h);
+                        var r = new Rectangle((int)(settings.TargetLocations[i][0].X - l), (int)(settings.TargetLocations[i][2].Y - h / 2), (int)w, (int)h);
                         var pf = e.Bitmap.PixelFormat;
                         // Bitmap.Clone throws when the rectangle extends outside the frame, so the
                         // lane's poles must keep the crop inside the image.
-                        var clone = new Bitmap(e.Bitmap.Clone(r, pf));
+                        var crop = e.Bitmap.Clone(r, pf);
+                        var clone = new Bitmap(crop);
+                        crop.Dispose();
                         t.addFrame(clone, e.Time);
                     }
                 }
@@ -660,8 +667,8 @@ namespace GALRAZO
                                             using (var blackBrush = new SolidBrush(Color.Black))
                                             using (var yellowBrush = new SolidBrush(Color.Yellow))
                                             using (var font = new Font(Font.FontFamily, 20, FontStyle.Bold))
+                                            using (var stringFormat = new StringFormat())
                                             {
-                                                var stringFormat = new StringFormat();
                                                 stringFormat.LineAlignment = StringAlignment.Center;
                                                 stringFormat.Alignment = StringAlignment.Center;
                                                 g.FillRectangle(yellowBrush, new Rectangle(point.X + 5, 5, 50, 50));
@@ -755,10 +762,10 @@ namespace GALRAZO
                                 TargetLocations.Add(firstPoleInLane, new List<Point>());
                             }
                             TargetLocations[firstPoleInLane].Add(new Point((int)x, (int)(horizontalLineY / divideFactor)));
-                            x += (int)(this.centerToCenter * add * divideFactor);
+                            x += this.centerToCenter * add * divideFactor;
                             if ((i + 1) % 5 == 0)
                             {
-                                x += (int)((leftMargin + gap) * add * divideFactor);
+                                x += (leftMargin + gap) * add * divideFactor;
                                 firstPoleInLane--;
                             }
                         }
