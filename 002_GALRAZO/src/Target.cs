@@ -95,24 +95,25 @@ namespace GALRAZO {
 				bool hit = false;
 				FrameAndTime fat = null;
 				Bitmap show = null;
+				Bitmap frame = null;
 				if (frameQueue.TryDequeue(out fat)) {
 					try {
-						var frame = fat.Frame.CopyToNewBPP(System.Drawing.Imaging.PixelFormat.Format32bppRgb);
+						frame = fat.Frame.CopyToNewBPP(System.Drawing.Imaging.PixelFormat.Format32bppRgb);
 
 						if (displaymode == DisplayMode.Original) show = frame.CopyToNewBPP(System.Drawing.Imaging.PixelFormat.Format32bppRgb);
 
 						using (var image = fat.Frame.ToImage<Bgr, byte>().Convert<Gray, byte>()) {
 							if (displaymode == DisplayMode.Grayscale) show = image.ToBitmap();
 
-							// A threshold of 0 or less means Otsu chooses one from this frame.
-							// Writing 0 anywhere recalibrates.
+							// A threshold of 0 or less means Otsu chooses one from this frame, and
+							// later frames are cut at it. Writing 0 anywhere recalibrates.
 							if (threshold <= 0) {
 								using (var tth = new Image<Gray, byte>(image.Width, image.Height))
 									threshold = (int)CvInvoke.Threshold(image, tth, 0, 255, ThresholdType.Otsu);
 							}
 
 							using (var thresholded = new Image<Gray, byte>(image.Width, image.Height)) {
-								CvInvoke.Threshold(image, thresholded, threshold, 255, ThresholdType.Otsu);
+								CvInvoke.Threshold(image, thresholded, threshold, 255, ThresholdType.Binary);
 
 								if (displaymode == DisplayMode.Thresholded) show = thresholded.ToBitmap();
 
@@ -137,8 +138,10 @@ namespace GALRAZO {
 									if (displaymode == DisplayMode.HolesFilled) show = holesFilled.ToBitmap();
 
 									// From here on, detection reads the white/black mask and not
-									// the camera image.
+									// the camera image, which is released.
+									var queued = fat.Frame;
 									fat.Frame = holesFilled.ToBitmap();
+									queued.Dispose();
 
 								}
 							}
@@ -266,6 +269,9 @@ namespace GALRAZO {
 						log.ErrorFormat("AccessViolationException in detect: {0}", ave);
 					} catch (Exception ex) {
 						log.ErrorFormat("Exception in detect: {0}", ex);
+					} finally {
+						// The copy outlives this frame only as the last hit's picture.
+						if (frame != lastHitPic) frame?.Dispose();
 					}
 				} else {
 					// Returns once every queued frame has been processed.

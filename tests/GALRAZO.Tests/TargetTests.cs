@@ -48,5 +48,20 @@ namespace GALRAZO.Tests
             Assert.All(hits, h => Assert.Equal(4, h.Lane));
             Assert.Equal(hits[0].Time, hits[5].StartTime);
         }
+
+        [Fact]
+        public void AStoredThresholdIsTheCut()
+        {
+            var hits = new List<EventArgsHit>();
+            var target = new Target { Lane = 4, TargetLocations = spots, threshold = 255 };
+            target.Hit += (s, e) => hits.Add(e);
+            for (int n = 0; n < 6; n++)
+                using (var frame = LaneFrame(0, 1))
+                    target.addFrame(frame, DateTime.Today.AddSeconds(n), Point.Empty);
+            target.RunToEmptyQueue();
+
+            Assert.Empty(hits);
+            Assert.Equal(255, target.threshold);
+        }
     }
 }
