@@ -28,6 +28,27 @@ namespace GALRAZO.Tests
         }
 
         [Fact]
+        public void AVideoFileOfTwoFramesASecondIsReadToItsEnd()
+        {
+            var file = Path.Combine(Path.GetTempPath(), "two_fps.avi");
+            using (var writer = new OpenCvSharp.VideoWriter(file, OpenCvSharp.FourCC.MJPG, 2, new OpenCvSharp.Size(64, 48)))
+                for (int n = 0; n < 6; n++)
+                    using (var image = new OpenCvSharp.Mat(48, 64, OpenCvSharp.MatType.CV_8UC3, OpenCvSharp.Scalar.All(40 * n)))
+                        writer.Write(image);
+            var settings = new CameraSettings { Url = file };
+            var reader = CameraFactory.getReader(settings);
+            reader.Settings = settings;
+            var frames = 0;
+            var disconnected = new ManualResetEvent(false);
+            reader.Frame += (s, e) => Interlocked.Increment(ref frames);
+            reader.CameraConnected += (s, e) => { if (!e.Connected) disconnected.Set(); };
+            reader.Start();
+
+            Assert.True(disconnected.WaitOne(20000));
+            Assert.Equal(6, frames);
+        }
+
+        [Fact]
         public void SettingsAreReadFromWhatMainSavesAndFromGetJSON()
         {
             var camera = new CameraSettings { Url = "http://cam", FirstLane = 3, LastLane = 4, Gap = 2, Width = 134, VASTServer = "vast", VASTCameraID = 7, Reader = "Emgu" };
@@ -40,8 +61,8 @@ namespace GALRAZO.Tests
             Assert.Equal(camera.TargetLocations[3], read.TargetLocations[3]);
             Assert.Equal(camera.TargetLocations[4], read.TargetLocations[4]);
 
-            camera.Url = @"C:\videos\lane ""3"".mp4";
-            Assert.Equal(camera.Url, CameraSettings.buildFromJSON("[" + camera.getJSON() + "]").Single().Url);
+            var file = new CameraSettings { Url = @"C:\videos\lane ""3"".mp4" };
+            Assert.Equal(file.Url, CameraSettings.buildFromJSON("[" + file.getJSON() + "]").Single().Url);
         }
     }
 }

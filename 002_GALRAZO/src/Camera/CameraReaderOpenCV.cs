@@ -45,7 +45,8 @@ namespace GALRAZO.Camera
 
         /// <summary>
         /// Waits up to 5 seconds for the read loop before disposing the capture, then reports a
-        /// disconnect if one was connected.
+        /// disconnect if one was connected. A loop still in a read disposes it once the read
+        /// returns.
         /// </summary>
         public void Stop()
         {
@@ -54,9 +55,11 @@ namespace GALRAZO.Camera
 
             stopping = true;
             if (reader != null && !reader.Wait(5000))
+            {
                 OnLog(this, new EventArgsLog() { Text = "Could not stop after 5 seconds, closing anyway" });
-
-            if (capture != null)
+                reader.ContinueWith(t => capture.Dispose());
+            }
+            else if (capture != null)
                 capture.Dispose();
 
             if (Settings.Connected)
@@ -130,6 +133,7 @@ namespace GALRAZO.Camera
 
                         if (mat is null || mat.IsEmpty)
                         {
+                            mat?.Dispose();
                             if (isFile)
                             {
                                 OnLog(this, new EventArgsLog() { Text = $"Emgu End of file, stopping" });
@@ -180,14 +184,16 @@ namespace GALRAZO.Camera
                             currentFrame++;
 
                             // The first frame is always passed on. A file passes every
-                            // framerate/maxFps-th frame, for example every 10th at 30 fps. Any
-                            // source also passes a frame once 333 ms have gone by.
-                            if (lastPush == DateTime.MinValue || (isFile && currentFrame % (int)(framerate / maxFps) == 0) || (DateTime.Now - lastPush).TotalMilliseconds > 1000 / maxFps)
+                            // framerate/maxFps-th frame, for example every 10th at 30 fps, and every
+                            // frame below 6 fps. Any source also passes a frame once 333 ms have
+                            // gone by.
+                            if (lastPush == DateTime.MinValue || (isFile && currentFrame % Math.Max(1, (int)(framerate / maxFps)) == 0) || (DateTime.Now - lastPush).TotalMilliseconds > 1000 / maxFps)
                             {
                                 lastPush = DateTime.Now;
                                 // The bitmap is a clone and is disposed right after the handlers
                                 // return, so handlers must copy it to keep it.
-                                using (var bitmap = (System.Drawing.Bitmap)mat.ToBitmap().Clone())
+                                using (var converted = mat.ToBitmap())
+                                using (var bitmap = (System.Drawing.Bitmap)converted.Clone())
                                 {
                                     try
                                     {
