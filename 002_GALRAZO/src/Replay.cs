@@ -44,7 +44,7 @@ namespace GALRAZO {
         /// <summary>
         /// Runs until Exiting is set and polls every 2 s when idle. A replay stays in ready while
         /// it is processed, so IsInQueue reports the camera until ReplayDone. After an exception
-        /// the entry is still in ready and is picked up again on the next pass.
+        /// the entry is still in ready and is picked up again 2 s later, with new targets.
         /// </summary>
         public Replayer() {
             this.workTask = Task.Factory.StartNew(() => {
@@ -133,8 +133,13 @@ namespace GALRAZO {
 
                     } catch (Exception ex) {
                         log.ErrorFormat("Error in replayer {0}", ex);
+                        Thread.Sleep(2000);
                     } finally {
                         this.currentSettings = null;
+                        this.targets.Clear();
+                        if (temp != null) {
+                            File.Delete(temp);
+                        }
                     }
                 }
             });
@@ -169,7 +174,9 @@ namespace GALRAZO {
                     var t2r = new System.Drawing.Rectangle((int)(topLeftPoint.X - xOffset), (int)(settings.TargetLocations[lane][2].Y - height / 2.0), (int)width, (int)height);
 
                     System.Drawing.Imaging.PixelFormat dstfmt = e.Bitmap.PixelFormat;
-                    var cloned = new System.Drawing.Bitmap(e.Bitmap.Clone(t2r, dstfmt));
+                    var crop = e.Bitmap.Clone(t2r, dstfmt);
+                    var cloned = new System.Drawing.Bitmap(crop);
+                    crop.Dispose();
 
                     // cloned is disposed right after this call, so anything the target keeps
                     // beyond it needs its own copy.

@@ -138,6 +138,7 @@ namespace GALRAZO
                             File.Delete(tempfile);
                         }
                         currentSettings.Url = file;
+                        targets.Clear();
 
                         // finally runs on the worker thread, so the controls are re-enabled
                         // through the UI thread.
@@ -197,7 +198,8 @@ namespace GALRAZO
                     var rect = new Rectangle((int)(settings.TargetLocations[lane][0].X - halffoot),
                         (int)(settings.TargetLocations[lane][2].Y - (height / 2)), (int)width, (int)height);
                     var pixelformat = e.Bitmap.PixelFormat;
-                    using (var bmp = new Bitmap(e.Bitmap.Clone(rect, pixelformat)))
+                    using (var crop = e.Bitmap.Clone(rect, pixelformat))
+                    using (var bmp = new Bitmap(crop))
                     {
                         target.addFrame(bmp, e.Time, new Point(rect.Left, rect.Top));
                     }

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using GALRAZO.Camera;
 
@@ -55,6 +56,39 @@ namespace GALRAZO.Tests
             finally
             {
                 replayer.Exiting = true;
+            }
+        }
+
+        [Fact]
+        public void AReplayTheNVRFailsStaysQueuedAndIsTriedAgainTwoSecondsLater()
+        {
+            var nvr = new TcpListener(IPAddress.Loopback, 0);
+            nvr.Start();
+            var replayer = new Replayer { NVRIp = $"127.0.0.1:{((IPEndPoint)nvr.LocalEndpoint).Port}" };
+            var reader = CameraFactory.getReader(new CameraSettings());
+            reader.Settings = new CameraSettings { Url = "http://cam" };
+            var logins = 0;
+            try
+            {
+                reader.LastFrame = DateTime.Now;
+                replayer.Update(reader);
+                reader.Settings.Connected = true;
+                reader.LastFrame = reader.LastFrame.AddSeconds(10);
+                replayer.Update(reader);
+
+                for (var until = DateTime.Now.AddSeconds(5); DateTime.Now < until; Thread.Sleep(10))
+                    if (nvr.Pending())
+                    {
+                        nvr.AcceptTcpClient().Close();
+                        logins++;
+                    }
+                Assert.InRange(logins, 2, 3);
+                Assert.True(replayer.IsInQueue(reader));
+            }
+            finally
+            {
+                replayer.Exiting = true;
+                nvr.Stop();
             }
         }
     }
