@@ -250,15 +250,15 @@ namespace GALRAZO
 
         private void setupCircles(bool selectLane = true)
         {
-            // With no snapshot there is nothing to size the layout from. SetRecalibrateMode
-            // instead defers the layout to the first frame.
-            if (layoutCirclesOnFrame || pbPreview.Image == null)
-                return;
-
+            // With no snapshot there is nothing to size the layout from, so it is deferred to the
+            // first frame, as SetRecalibrateMode does.
             if (pbPreview.Image == null)
             {
                 layoutCirclesOnFrame = true;
             }
+
+            if (layoutCirclesOnFrame || pbPreview.Image == null)
+                return;
 
             showSelectedLane();
             if (Settings.FirstLane > 0 && Settings.LastLane >= Settings.FirstLane)
@@ -532,12 +532,17 @@ namespace GALRAZO
                 targetRect = new(rect.Location, rect.Size);
                 PixelFormat fmt = img.PixelFormat;
 
-                var bmp = new Bitmap(img.Clone(rect, fmt));
+                var crop = img.Clone(rect, fmt);
+                var bmp = new Bitmap(crop);
+                crop.Dispose();
                 pbTarget.Image?.Dispose();
                 pbTarget.Image = bmp;
             }
             catch (Exception)
             {
+                // A crop outside the snapshot leaves no stale crop of another lane behind.
+                pbTarget.Image?.Dispose();
+                pbTarget.Image = null;
                 return;
             }
         }
@@ -613,10 +618,11 @@ namespace GALRAZO
 
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
-            // Enter steps to the next lane. Going past LastLane clears the selection.
+            // Enter steps to the next lane, or to FirstLane when none is selected. Going past
+            // LastLane clears the selection.
             if (keyData == Keys.Enter)
             {
-                SelectedLane++;
+                SelectedLane = Math.Max(SelectedLane + 1, Settings.FirstLane);
                 if (SelectedLane > Settings.LastLane)
                 {
                     SelectedLane = 0;
@@ -634,8 +640,8 @@ namespace GALRAZO
                 else
                 {
                     lblInstruction.Text = "Press ENTER for next target or use arrow keys or shift + arrow keys to finetune target " + SelectedLane;
-                    Rightmost = Settings.TargetLocations[SelectedLane].First();
-                    Leftmost = Settings.TargetLocations[SelectedLane].Last();
+                    Rightmost = Settings.TargetLocations[SelectedLane].Last();
+                    Leftmost = Settings.TargetLocations[SelectedLane].First();
                 }
 
                 pbPreview.Invalidate();
@@ -992,7 +998,7 @@ namespace GALRAZO
                         new Gray(10), // Adjust accumulator threshold as necessary
                         1,   // Resolution of the accumulator used to detect centers of the circles
                         Math.Max(3, maxRadius), //minDistance
-                        Math.Min(1, maxRadius / 3), //min radius
+                        Math.Max(1, maxRadius / 3), //min radius
                         Math.Max(3, maxRadius) //Max radius
                     )[0]
                         .Select((c) => new CircleF(new(c.Center.X + detectionArea.X, c.Center.Y + detectionArea.Y), c.Radius))
