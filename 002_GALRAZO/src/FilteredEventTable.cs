@@ -77,6 +77,8 @@ namespace GALRAZO
             {
                 lock (datalock)
                 {
+                    // A copy is changed, since the grid may be reading the list it shows.
+                    data = data.ToList();
                     var d = new HitData()
                     {
                         Bib = 0,

@@ -110,7 +110,9 @@ namespace GALRAZO
                     target.Recalibrate += T_Recalibrate;
                     // Any placeholder or earlier target in the cell is removed first, so one
                     // control stays per lane cell.
-                    targetPanel.Controls.Remove(targetPanel.GetControlFromPosition((i - 1) % 3, (i - 1) / 3));
+                    var old = targetPanel.GetControlFromPosition((i - 1) % 3, (i - 1) / 3);
+                    targetPanel.Controls.Remove(old);
+                    old?.Dispose();
                     targetPanel.Controls.Add(target, (i - 1) % 3, (i - 1) / 3);
                 }
                 else if (targetPanel.Controls.Count < i) //add an "empty slot"
@@ -217,9 +219,9 @@ namespace GALRAZO
             // readers. A repeated event for one reader skews it.
             updateReplayList(e);
             if (e.Connected)
-                numConnected++;
+                Interlocked.Increment(ref numConnected);
             else
-                numConnected--;
+                Interlocked.Decrement(ref numConnected);
 
             if (!lblStatus.InvokeRequired)
             {
@@ -316,7 +318,9 @@ namespace GALRAZO
                                 // moved view.
                                 Rectangle rect = new Rectangle((int)(setting.TargetLocations[lane][0].X - imageWidthAdd), (int)(setting.TargetLocations[lane][2].Y - imageHeight / 2.0), (int)imageWidth, (int)imageHeight);
                                 var pixelf = e.Bitmap.PixelFormat;
-                                var bmp = new Bitmap(e.Bitmap.Clone(rect, pixelf));
+                                var crop = e.Bitmap.Clone(rect, pixelf);
+                                var bmp = new Bitmap(crop);
+                                crop.Dispose();
                                 target.addFrame(bmp, e.Time, new Point(rect.Left, rect.Top));
                                 // The crop is disposed as soon as addFrame returns, so the target
                                 // must not keep a reference to it.
@@ -381,14 +385,16 @@ namespace GALRAZO
             foreach (var o in outputters)
                 o.Stop();
 
-            outputters.Clear();
+            // The new outputs are gathered in a list of their own, so hits sent meanwhile go
+            // through the old one, which stays unchanged.
+            var outputs = new List<IHitOutput>();
 
             try
             {
                 var tcpo = new TcpOutput(Settings.Default.TCPPORT);
                 tcpo.Log += so_Log;
                 tcpo.Start();
-                outputters.Add(tcpo);
+                outputs.Add(tcpo);
             }
             catch (Exception ex)
             {
@@ -399,7 +405,7 @@ namespace GALRAZO
             {
                 var weso = new LANDAVELOutput(DeviceID);
                 weso.Log += No_Log;
-                outputters.Add(weso);
+                outputs.Add(weso);
             }
             catch (Exception ex)
             {
@@ -407,7 +413,8 @@ namespace GALRAZO
             }
 
             // The live shooting controller is always added, whatever happened above.
-            outputters.Add(liveShootingController);
+            outputs.Add(liveShootingController);
+            outputters = outputs;
         }
 
         private void No_Log(object sender, EventArgsT<string> e)
@@ -474,7 +481,7 @@ namespace GALRAZO
 
             try
             {
-                System.Net.WebClient wc = new System.Net.WebClient();
+                using System.Net.WebClient wc = new System.Net.WebClient();
                 dynamic d = JsonConvert.DeserializeObject(wc.DownloadString($"http://devices.example:5050/RegisterDevice?SystemId={id}"));
                 DeviceID = d[0]["deviceid"].ToString();
                 DeviceID = DeviceID.ToUpper(); //just easier to use and read on screen
@@ -535,7 +542,10 @@ namespace GALRAZO
                 // All Target controls, placeholders included, are removed before the saved cameras
                 // rebuild the grid.
                 foreach (var t in targetPanel.Controls.OfType<Target>().ToList())
+                {
                     targetPanel.Controls.Remove(t);
+                    t.Dispose();
+                }
                 //easier, remove and re-add all the cameras
 
                 foreach (var setting in setup.Settings)
