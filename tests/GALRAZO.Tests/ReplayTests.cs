@@ -76,13 +76,15 @@ namespace GALRAZO.Tests
                 reader.LastFrame = reader.LastFrame.AddSeconds(10);
                 replayer.Update(reader);
 
+                // The first try comes within the loop's idle poll; the tries after it are counted.
+                Assert.True(nvr.AcceptTcpClientAsync().ContinueWith(t => t.Result.Close()).Wait(20000));
                 for (var until = DateTime.Now.AddSeconds(5); DateTime.Now < until; Thread.Sleep(10))
                     if (nvr.Pending())
                     {
                         nvr.AcceptTcpClient().Close();
                         logins++;
                     }
-                Assert.InRange(logins, 2, 3);
+                Assert.InRange(logins, 1, 2);
                 Assert.True(replayer.IsInQueue(reader));
             }
             finally
