@@ -1,7 +1,9 @@
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using GALRAZO.Camera;
 
 namespace GALRAZO.Tests
@@ -30,6 +32,42 @@ namespace GALRAZO.Tests
             {
                 nvr.Stop();
             }
+        }
+
+        [Fact]
+        public void TheReplayDialogPlaysTheExportThroughEachLanesOwnTarget()
+        {
+            var address = $"127.0.0.1:{OutputTests.FreePort()}";
+            var nvr = new NVR.NvrServer(address, "admin", "Secret", new Dictionary<int, (string, string)> { { 1, ("127.0.0.1", Path.GetFullPath("../../../../data/lanes.mp4")) } });
+            nvr.Start();
+            Properties.Settings.Default.NVRIP = address;
+            Properties.Settings.Default.NVRUSER = "admin";
+            Properties.Settings.Default.NVRPASS = "Secret";
+            // lanes.mp4: lane 2 on the left, lane 1 on the right.
+            var camera = new CameraSettings { Url = "http://127.0.0.1:8091/cam.mjpg", FirstLane = 1, LastLane = 2 };
+            camera.TargetLocations[2] = Enumerable.Range(0, 5).Select(i => new Point(60 + 50 * i, 80)).ToList();
+            camera.TargetLocations[1] = Enumerable.Range(0, 5).Select(i => new Point(338 + 50 * i, 80)).ToList();
+            var events = new List<EventArgsHit>();
+            try
+            {
+                using (var dialog = new ReplayInterval { Settings = new List<CameraSettings> { camera } })
+                {
+                    dialog.Hit += (s, e) => { lock (events) events.Add(e); };
+                    dialog.Reset += (s, e) => { lock (events) events.Add(e); };
+                    dialog.Show();
+                    Application.DoEvents();
+                    ((Button)typeof(ReplayInterval).GetField("btnReplay", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).PerformClick();
+                    for (var until = DateTime.Now.AddSeconds(60); DateTime.Now < until && events.Count(e => e.TargetNumber == 0) < 2; Thread.Sleep(20))
+                        Application.DoEvents();
+                }
+            }
+            finally
+            {
+                nvr.Stop();
+            }
+
+            Assert.Equal(new[] { 1, 2, 3, 4, 5, 0 }, events.Where(e => e.Lane == 1).Select(e => e.TargetNumber));
+            Assert.Equal(new[] { 1, 3, 0 }, events.Where(e => e.Lane == 2).Select(e => e.TargetNumber));
         }
 
         [Fact]
