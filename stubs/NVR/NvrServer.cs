@@ -1,6 +1,7 @@
 // NVR stand-in: the NVR is a device and can't be had here. It answers the calls NVRReader makes:
 // an RSA key, a login checked against one user and password, the channels' camera addresses and the
-// export of a channel's recording, which it serves from a file.
+// export of a channel's recording, which it serves from a file; an export of no positive length is
+// refused.
 using System;
 using System.Collections.Generic;
 using System.IO;
