@@ -5,15 +5,6 @@ namespace GALRAZO.Tests
 {
     public class SingleCameraSetupTests
     {
-        class KeyedSingleCameraSetup : SingleCameraSetup
-        {
-            public bool Key(Keys key)
-            {
-                var message = new Message();
-                return ProcessCmdKey(ref message, key);
-            }
-        }
-
         static List<Point> lane(int x) => Enumerable.Range(0, 5).Select(i => new Point(x + 50 * i, 80)).ToList();
 
         [Fact]
@@ -23,7 +14,7 @@ namespace GALRAZO.Tests
             settings.TargetLocations[3] = lane(60);
             settings.TargetLocations[2] = lane(338);
             // As the target's C button opens it: recalibrate mode, then frames from the camera.
-            using (var setup = new KeyedSingleCameraSetup { Settings = settings })
+            using (var setup = new SingleCameraSetup { Settings = settings })
             using (var frame = new Bitmap(640, 160))
             {
                 setup.SetRecalibrateMode();
@@ -31,14 +22,14 @@ namespace GALRAZO.Tests
                 setup.Frame(new EventArgsFrame { Bitmap = frame, Time = DateTime.Now });
                 Assert.Equal(2, setup.SelectedLane);
 
-                Assert.True(setup.Key(Keys.Enter));
+                Assert.True(CameraSetupTests.Key(setup, Keys.Enter));
                 Assert.Equal(3, setup.SelectedLane);
-                Assert.True(setup.Key(Keys.Right));
+                Assert.True(CameraSetupTests.Key(setup, Keys.Right));
                 Assert.Equal(new[] { 60, 110, 160, 210, 261 }, settings.TargetLocations[3].Select(p => p.X));
 
-                setup.Key(Keys.Enter);
+                CameraSetupTests.Key(setup, Keys.Enter);
                 Assert.Equal(0, setup.SelectedLane);
-                setup.Key(Keys.Enter);
+                CameraSetupTests.Key(setup, Keys.Enter);
                 Assert.Equal(2, setup.SelectedLane);
             }
         }
