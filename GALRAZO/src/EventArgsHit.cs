@@ -12,7 +12,7 @@ namespace GALRAZO
         public string Hits { get; set; }
         public Bitmap Picture { get; set; }
         public string VASTServer { get; set; }
-        public int VASTCAmeraID { get; set; }
+        public int VASTCameraID { get; set; }
         public DateTime StartTime { get; set; }
         public DateTime LastHitTime { get; set; }
         public DateTime PrevHitTime { get; set; }

@@ -87,7 +87,7 @@ namespace GALRAZO
                         TargetNumber = e.TargetNumber,
                         Start = e.StartTime,
                         Time = e.Time,
-                        VASTCameraID = e.VASTCAmeraID,
+                        VASTCameraID = e.VASTCameraID,
                         VASTServer = e.VASTServer,
                     };
 

@@ -139,7 +139,7 @@ namespace GALRAZO
             }
             else
             {
-                SQLiteDS.Add(e.Time, e.Lane, e.Hits, e.Picture, e.TargetNumber, e.VASTServer, e.VASTCAmeraID, e.StartTime);
+                SQLiteDS.Add(e.Time, e.Lane, e.Hits, e.Picture, e.TargetNumber, e.VASTServer, e.VASTCameraID, e.StartTime);
                 foreach (var o in outputters)
                     o.Send(e);
 
@@ -159,7 +159,7 @@ namespace GALRAZO
             }
             else
             {
-                SQLiteDS.Add(e.Time, e.Lane, e.Hits, e.Picture, e.TargetNumber, e.VASTServer, e.VASTCAmeraID, e.StartTime);
+                SQLiteDS.Add(e.Time, e.Lane, e.Hits, e.Picture, e.TargetNumber, e.VASTServer, e.VASTCameraID, e.StartTime);
                 foreach (var o in outputters)
                     o.Send(e);
 

@@ -180,7 +180,7 @@ namespace GALRAZO {
 											eah.Hits = string.Join("", hits.Select(h => h ? "1" : "0"));
 											eah.Picture = frame.CopyToNewBPP(System.Drawing.Imaging.PixelFormat.Format32bppRgb);
 											eah.VASTServer = VASTServer;
-											eah.VASTCAmeraID = VASTCameraID;
+											eah.VASTCameraID = VASTCameraID;
 											eah.StartTime = LastStart.Value;
 											eah.LastHitTime = fat.Time;
 											eah.PrevHitTime = LastHit ?? LastStart.Value;
@@ -216,7 +216,7 @@ namespace GALRAZO {
 								eah.Hits = string.Join("", hits.Select(h => h ? "1" : "0"));
 								eah.Picture = lastHitPic.CopyToNewBPP(System.Drawing.Imaging.PixelFormat.Format32bppRgb);
 								eah.VASTServer = VASTServer;
-								eah.VASTCAmeraID = VASTCameraID;
+								eah.VASTCameraID = VASTCameraID;
 								eah.StartTime = LastStart.Value;
 								eah.LastHitTime = LastHit ?? DateTime.MinValue;
 								eah.PrevHitTime = LastHit ?? LastStart.Value;

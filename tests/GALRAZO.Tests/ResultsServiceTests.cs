@@ -91,7 +91,7 @@ namespace GALRAZO.Tests
         {
             var output = new LANDAVELOutput("WS1");
             Assert.NotNull(service.Next("WS WS1 connected", 5000));
-            output.Send(new EventArgsHit { Lane = 2, TargetNumber = 4, Hits = "00010", Time = DateTime.Today.AddHours(9), StartTime = DateTime.Today.AddHours(9), VASTServer = "vast", VASTCAmeraID = 3 });
+            output.Send(new EventArgsHit { Lane = 2, TargetNumber = 4, Hits = "00010", Time = DateTime.Today.AddHours(9), StartTime = DateTime.Today.AddHours(9), VASTServer = "vast", VASTCameraID = 3 });
             var message = service.Next("WS WS1 {", 5000);
             output.Stop();
 

@@ -55,7 +55,7 @@ namespace GALRAZO.Output
                 hit.Time,
                 hit.StartTime,
                 hit.VASTServer,
-                VASTCameraID = hit.VASTCAmeraID,
+                hit.VASTCameraID,
             });
             try
             {
