@@ -615,7 +615,7 @@ namespace GALRAZO
             // live there.
             foreach (Target t in targetPanel.Controls)
             {
-                t.BlanaceIfUnHit();
+                t.BalanceIfUnhit();
             }
         }
 

@@ -442,7 +442,7 @@ namespace GALRAZO {
 		/// <summary>
 		/// Recalibrates only while no hit series is open.
 		/// </summary>
-		internal void BlanaceIfUnHit() {
+		internal void BalanceIfUnhit() {
 			if (LastStart == null) {
 				threshold = 0;
 			}
