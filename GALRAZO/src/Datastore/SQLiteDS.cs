@@ -18,7 +18,7 @@ namespace GALRAZO.Datastore
         /// Schema version read from the Settings table; 0 means no Settings table or no VERSION
         /// row.
         /// </summary>
-        private static int DBVerison = 0;
+        private static int DBVersion = 0;
 
         /// <summary>
         /// Creates the database file and Hits table on first run, then upgrades older schemas step
@@ -44,7 +44,7 @@ namespace GALRAZO.Datastore
 
             // A freshly created file has no Settings table, so it reads as version 0 and runs
             // every upgrade step.
-            DBVerison = getDBVersion();
+            DBVersion = getDBVersion();
             checkUpgrade();
             connect();
         }
@@ -56,7 +56,7 @@ namespace GALRAZO.Datastore
         private static void checkUpgrade()
         {
             // Version 0 predates the Settings table and the VAST columns; this step adds both.
-            if (DBVerison == 0)
+            if (DBVersion == 0)
 
             {
                 createSettingsTable();
@@ -64,23 +64,23 @@ namespace GALRAZO.Datastore
                 new SQLiteCommand("ALTER TABLE Hits ADD COLUMN VASTCameraID INT;", dbConnection).ExecuteNonQuery();
 
                 setDBSetting("VERSION", 1, null);
-                DBVerison = 1;
+                DBVersion = 1;
             }
-            if (DBVerison == 1)
+            if (DBVersion == 1)
             {
                 // Rows written before version 1 hold NULL in the new columns; this sets them to
                 // empty text and 0.
                 new SQLiteCommand($"UPDATE Hits SET VASTServer = coalesce(VASTServer,''), VASTCameraID = coalesce(VASTCameraID,0);", dbConnection).ExecuteNonQuery();
                 setDBSetting("VERSION", 2, null);
-                DBVerison = 2;
+                DBVersion = 2;
             }
-            if (DBVerison == 2)
+            if (DBVersion == 2)
             {
                 // Rows added before this step keep StartTime NULL; the readers then use Time in
                 // its place.
                 new SQLiteCommand($"ALTER TABLE Hits ADD COLUMN StartTime DATETIME", dbConnection).ExecuteNonQuery();
                 setDBSetting("VERSION", 3, null);
-                DBVerison = 3;
+                DBVersion = 3;
             }
         }
 
