@@ -20,7 +20,7 @@ namespace GALRAZO
         /// This is the baseline for the All-lanes end adjustments. It is set when All is selected
         /// and retaken after every Alt move.
         /// </summary>
-        private Dictionary<int, List<Point>> orginalLocations;
+        private Dictionary<int, List<Point>> originalLocations;
         private Point Rightmost = Point.Empty;
         private Point Leftmost = Point.Empty;
         /// <summary>
@@ -350,7 +350,7 @@ namespace GALRAZO
                 Rightmost = Leftmost = Point.Empty;
                 // The JSON round trip gives a copy that is independent of TargetLocations. End
                 // adjustments are measured against this baseline, taken when All is selected.
-                orginalLocations = JsonConvert.DeserializeObject<Dictionary<int, List<Point>>>(JsonConvert.SerializeObject(Settings.TargetLocations));
+                originalLocations = JsonConvert.DeserializeObject<Dictionary<int, List<Point>>>(JsonConvert.SerializeObject(Settings.TargetLocations));
                 lblInstruction.Text = "Move rightmost lane with arrows, leftmost lane with shift+arrows and everything with alt+arrows\r\nOr use autodetect and click the yellow circle to calibrate lane.";
                 allSelected = true;
                 pbPreview.Invalidate();
@@ -775,7 +775,7 @@ namespace GALRAZO
 
                         Settings.TargetLocations[j].RemoveRange(0, 5);
                     }
-                    orginalLocations = JsonConvert.DeserializeObject<Dictionary<int, List<Point>>>(JsonConvert.SerializeObject(Settings.TargetLocations));
+                    originalLocations = JsonConvert.DeserializeObject<Dictionary<int, List<Point>>>(JsonConvert.SerializeObject(Settings.TargetLocations));
                     pbPreview.Invalidate();
                 }
 
@@ -790,7 +790,7 @@ namespace GALRAZO
 
                         Settings.TargetLocations[j].RemoveRange(0, 5);
                     }
-                    orginalLocations = JsonConvert.DeserializeObject<Dictionary<int, List<Point>>>(JsonConvert.SerializeObject(Settings.TargetLocations));
+                    originalLocations = JsonConvert.DeserializeObject<Dictionary<int, List<Point>>>(JsonConvert.SerializeObject(Settings.TargetLocations));
                     pbPreview.Invalidate();
                 }
 
@@ -805,7 +805,7 @@ namespace GALRAZO
 
                         Settings.TargetLocations[j].RemoveRange(0, 5);
                     }
-                    orginalLocations = JsonConvert.DeserializeObject<Dictionary<int, List<Point>>>(JsonConvert.SerializeObject(Settings.TargetLocations));
+                    originalLocations = JsonConvert.DeserializeObject<Dictionary<int, List<Point>>>(JsonConvert.SerializeObject(Settings.TargetLocations));
                     pbPreview.Invalidate();
                 }
 
@@ -820,11 +820,11 @@ namespace GALRAZO
 
                         Settings.TargetLocations[j].RemoveRange(0, 5);
                     }
-                    orginalLocations = JsonConvert.DeserializeObject<Dictionary<int, List<Point>>>(JsonConvert.SerializeObject(Settings.TargetLocations));
+                    originalLocations = JsonConvert.DeserializeObject<Dictionary<int, List<Point>>>(JsonConvert.SerializeObject(Settings.TargetLocations));
                     pbPreview.Invalidate();
                 }
 
-                // Each end adjustment rebuilds every target from orginalLocations instead of
+                // Each end adjustment rebuilds every target from originalLocations instead of
                 // nudging the current points, so integer truncation never builds up across key
                 // presses. The reference line runs from point 0 of LastLane (the leftmost target
                 // on screen) to point 4 of FirstLane (the rightmost). Moving its left end shifts
@@ -835,17 +835,17 @@ namespace GALRAZO
                     // If origWidth is 1000 and the right end moves 10 px right, newWidth is 1010
                     // and vertMag is -0.01. A target 500 px right of the anchor gets dist -500 and
                     // horz +5, so it moves half as far as the end.
-                    var origWidth = orginalLocations[Settings.FirstLane][4].X - orginalLocations[Settings.LastLane][0].X;
+                    var origWidth = originalLocations[Settings.FirstLane][4].X - originalLocations[Settings.LastLane][0].X;
                     var newWidth = Settings.TargetLocations[Settings.FirstLane][4].X - Settings.TargetLocations[Settings.LastLane][0].X;
-                    var origAngle = (double) (orginalLocations[Settings.FirstLane][4].Y - orginalLocations[Settings.LastLane][0].Y) / origWidth;
+                    var origAngle = (double) (originalLocations[Settings.FirstLane][4].Y - originalLocations[Settings.LastLane][0].Y) / origWidth;
                     // If the right end drops 10 px over a width of 1000, the slope grows by 0.01,
                     // so a target 500 px right of the anchor drops 5 px.
                     var newAngle = (double)(Settings.TargetLocations[Settings.FirstLane][4].Y - Settings.TargetLocations[Settings.LastLane][0].Y) / newWidth;
                     // vertOff and mag0 are original minus current for the anchor, so subtracting
                     // them carries every target along with the anchor.
-                    var vertOff = orginalLocations[Settings.LastLane][0].Y - Settings.TargetLocations[Settings.LastLane][0].Y;
+                    var vertOff = originalLocations[Settings.LastLane][0].Y - Settings.TargetLocations[Settings.LastLane][0].Y;
                     var vertMag = (double) (origWidth - newWidth) / origWidth;
-                    var mag0 = orginalLocations[Settings.LastLane][0].X - Settings.TargetLocations[Settings.LastLane][0].X;
+                    var mag0 = originalLocations[Settings.LastLane][0].X - Settings.TargetLocations[Settings.LastLane][0].X;
                     // LastLane comes last in this loop, and its own point 0 stays at index 0 until
                     // RemoveRange. So the anchor read for dist is the adjusted value for every
                     // lane. Every lane from FirstLane to LastLane must exist with five points.
@@ -856,7 +856,7 @@ namespace GALRAZO
                             var dist = Settings.TargetLocations[Settings.LastLane][0].X - Settings.TargetLocations[j][i].X;
                             var vert = dist * (newAngle - origAngle);
                             var horz = dist * vertMag;
-                            Settings.TargetLocations[j].Add(new((int)(orginalLocations[j][i].X + horz - mag0), (int)(orginalLocations[j][i].Y - vert - vertOff)));
+                            Settings.TargetLocations[j].Add(new((int)(originalLocations[j][i].X + horz - mag0), (int)(originalLocations[j][i].Y - vert - vertOff)));
                         }
                         Settings.TargetLocations[j].RemoveRange(0, 5);   
                     }
