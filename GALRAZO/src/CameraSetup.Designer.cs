@@ -28,7 +28,7 @@ namespace GALRAZO
         /// </summary>
         private void InitializeComponent()
         {
-            this.tabFineTune = new System.Windows.Forms.TabControl();
+            this.tabControl1 = new System.Windows.Forms.TabControl();
             this.tpSetup = new System.Windows.Forms.TabPage();
             this.lblReaderHelp = new System.Windows.Forms.Label();
             this.txtSetUpLog = new System.Windows.Forms.TextBox();
@@ -58,7 +58,7 @@ namespace GALRAZO
             this.rbZoom = new System.Windows.Forms.RadioButton();
             this.rbFit = new System.Windows.Forms.RadioButton();
             this.rbFull = new System.Windows.Forms.RadioButton();
-            this.checkBox1 = new System.Windows.Forms.CheckBox();
+            this.cbDumpFrames = new System.Windows.Forms.CheckBox();
             this.btnSetLM = new System.Windows.Forms.Button();
             this.txtLM = new System.Windows.Forms.TextBox();
             this.label7 = new System.Windows.Forms.Label();
@@ -76,7 +76,7 @@ namespace GALRAZO
             this.flowLayoutPanel1 = new System.Windows.Forms.FlowLayoutPanel();
             this.btnDone = new System.Windows.Forms.Button();
             this.btnCancel = new System.Windows.Forms.Button();
-            this.tabFineTune.SuspendLayout();
+            this.tabControl1.SuspendLayout();
             this.tpSetup.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.pbTest)).BeginInit();
             this.tpCalibrate.SuspendLayout();
@@ -90,21 +90,21 @@ namespace GALRAZO
             this.pnlScroll.SuspendLayout();
             this.SuspendLayout();
             // 
-            // tabFineTune
+            // tabControl1
             // 
-            this.tabFineTune.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+            this.tabControl1.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
             | System.Windows.Forms.AnchorStyles.Left)
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.tabFineTune.Controls.Add(this.tpSetup);
-            this.tabFineTune.Controls.Add(this.tpCalibrate);
-            this.tabFineTune.Controls.Add(this.tpFineTune);
-            this.tabFineTune.Location = new System.Drawing.Point(0, 0);
-            this.tabFineTune.Name = "tabFineTune";
-            this.tabFineTune.SelectedIndex = 0;
-            this.tabFineTune.Size = new System.Drawing.Size(1111, 578);
-            this.tabFineTune.TabIndex = 0;
-            this.tabFineTune.Selecting += new System.Windows.Forms.TabControlCancelEventHandler(this.tabControl1_Selecting);
-            this.tabFineTune.Selected += new System.Windows.Forms.TabControlEventHandler(this.tabControl1_Selected);
+            this.tabControl1.Controls.Add(this.tpSetup);
+            this.tabControl1.Controls.Add(this.tpCalibrate);
+            this.tabControl1.Controls.Add(this.tpFineTune);
+            this.tabControl1.Location = new System.Drawing.Point(0, 0);
+            this.tabControl1.Name = "tabControl1";
+            this.tabControl1.SelectedIndex = 0;
+            this.tabControl1.Size = new System.Drawing.Size(1111, 578);
+            this.tabControl1.TabIndex = 0;
+            this.tabControl1.Selecting += new System.Windows.Forms.TabControlCancelEventHandler(this.tabControl1_Selecting);
+            this.tabControl1.Selected += new System.Windows.Forms.TabControlEventHandler(this.tabControl1_Selected);
             // 
             // tpSetup
             // 
@@ -329,7 +329,7 @@ namespace GALRAZO
             // 
             this.tpCalibrate.Controls.Add(this.panel1);
             this.tpCalibrate.Controls.Add(this.groupBox1);
-            this.tpCalibrate.Controls.Add(this.checkBox1);
+            this.tpCalibrate.Controls.Add(this.cbDumpFrames);
             this.tpCalibrate.Controls.Add(this.btnSetLM);
             this.tpCalibrate.Controls.Add(this.txtLM);
             this.tpCalibrate.Controls.Add(this.label7);
@@ -453,17 +453,17 @@ namespace GALRAZO
             this.rbFull.UseVisualStyleBackColor = true;
             this.rbFull.CheckedChanged += new System.EventHandler(this.rb_CheckedChanged);
             // 
-            // checkBox1
+            // cbDumpFrames
             // 
-            this.checkBox1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.checkBox1.AutoSize = true;
-            this.checkBox1.Location = new System.Drawing.Point(605, 18);
-            this.checkBox1.Name = "checkBox1";
-            this.checkBox1.Size = new System.Drawing.Size(88, 17);
-            this.checkBox1.TabIndex = 13;
-            this.checkBox1.Text = "DumpFrames";
-            this.checkBox1.UseVisualStyleBackColor = true;
-            this.checkBox1.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+            this.cbDumpFrames.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.cbDumpFrames.AutoSize = true;
+            this.cbDumpFrames.Location = new System.Drawing.Point(605, 18);
+            this.cbDumpFrames.Name = "cbDumpFrames";
+            this.cbDumpFrames.Size = new System.Drawing.Size(88, 17);
+            this.cbDumpFrames.TabIndex = 13;
+            this.cbDumpFrames.Text = "DumpFrames";
+            this.cbDumpFrames.UseVisualStyleBackColor = true;
+            this.cbDumpFrames.CheckedChanged += new System.EventHandler(this.cbDumpFrames_CheckedChanged);
             // 
             // btnSetLM
             // 
@@ -678,13 +678,13 @@ namespace GALRAZO
             this.ClientSize = new System.Drawing.Size(1111, 615);
             this.Controls.Add(this.btnCancel);
             this.Controls.Add(this.btnDone);
-            this.Controls.Add(this.tabFineTune);
+            this.Controls.Add(this.tabControl1);
             this.Name = "CameraSetup";
             this.Text = "CameraSetup";
             this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.CameraSetup_FormClosing);
             this.Load += new System.EventHandler(this.CameraSetup_Load);
-            this.tabFineTune.ResumeLayout(false);
+            this.tabControl1.ResumeLayout(false);
             this.tpSetup.ResumeLayout(false);
             this.tpSetup.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.pbTest)).EndInit();
@@ -708,7 +708,7 @@ namespace GALRAZO
 
         #endregion
 
-        private System.Windows.Forms.TabControl tabFineTune;
+        private System.Windows.Forms.TabControl tabControl1;
         private System.Windows.Forms.TabPage tpSetup;
         private System.Windows.Forms.TextBox txtLastLane;
         private System.Windows.Forms.Label label3;
@@ -742,7 +742,7 @@ namespace GALRAZO
         private System.Windows.Forms.Label label9;
         private System.Windows.Forms.TextBox txtVASTServer;
         private System.Windows.Forms.Label label8;
-        private System.Windows.Forms.CheckBox checkBox1;
+        private System.Windows.Forms.CheckBox cbDumpFrames;
         private System.Windows.Forms.GroupBox groupBox1;
         private System.Windows.Forms.NumericUpDown nudZoom;
         private System.Windows.Forms.RadioButton rbZoom;

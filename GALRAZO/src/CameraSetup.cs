@@ -950,9 +950,9 @@ namespace GALRAZO
             this.LeftMostTarget = new Point(1, 1);
         }
 
-        private void checkBox1_CheckedChanged(object sender, EventArgs e)
+        private void cbDumpFrames_CheckedChanged(object sender, EventArgs e)
         {
-            dumpframes = checkBox1.Checked;
+            dumpframes = cbDumpFrames.Checked;
         }
 
         private void CameraSetup_Load(object sender, EventArgs e)

@@ -31,8 +31,8 @@ namespace GALRAZO
             components = new System.ComponentModel.Container();
             tableLayoutPanel1 = new TableLayoutPanel();
             panel1 = new Panel();
-            numericUpDown2 = new NumericUpDown();
-            numericUpDown1 = new NumericUpDown();
+            nudBib = new NumericUpDown();
+            nudLane = new NumericUpDown();
             dateTimePicker1 = new DateTimePicker();
             dataGridView1 = new DataGridView();
             btnClear = new Button();
@@ -49,8 +49,8 @@ namespace GALRAZO
             hitDataBindingSource = new BindingSource(components);
             tableLayoutPanel1.SuspendLayout();
             panel1.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)numericUpDown2).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)numericUpDown1).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)nudBib).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)nudLane).BeginInit();
             ((System.ComponentModel.ISupportInitialize)dataGridView1).BeginInit();
             ((System.ComponentModel.ISupportInitialize)hitDataBindingSource).BeginInit();
             SuspendLayout();
@@ -75,8 +75,8 @@ namespace GALRAZO
             panel1.AutoSize = true;
             panel1.AutoSizeMode = AutoSizeMode.GrowAndShrink;
             panel1.Controls.Add(btnClear);
-            panel1.Controls.Add(numericUpDown2);
-            panel1.Controls.Add(numericUpDown1);
+            panel1.Controls.Add(nudBib);
+            panel1.Controls.Add(nudLane);
             panel1.Controls.Add(dateTimePicker1);
             panel1.Dock = DockStyle.Fill;
             panel1.Location = new Point(3, 3);
@@ -84,23 +84,23 @@ namespace GALRAZO
             panel1.Size = new Size(304, 27);
             panel1.TabIndex = 1;
             // 
-            // numericUpDown2
+            // nudBib
             // 
-            numericUpDown2.Location = new Point(129, 3);
-            numericUpDown2.Name = "numericUpDown2";
-            numericUpDown2.Size = new Size(48, 20);
-            numericUpDown2.TabIndex = 2;
-            numericUpDown2.ValueChanged += numericUpDown_ValueChanged;
-            numericUpDown2.Validating += numericUpDown2_Validating;
+            nudBib.Location = new Point(129, 3);
+            nudBib.Name = "nudBib";
+            nudBib.Size = new Size(48, 20);
+            nudBib.TabIndex = 2;
+            nudBib.ValueChanged += numericUpDown_ValueChanged;
+            nudBib.Validating += nudBib_Validating;
             // 
-            // numericUpDown1
+            // nudLane
             // 
-            numericUpDown1.Location = new Point(75, 4);
-            numericUpDown1.Name = "numericUpDown1";
-            numericUpDown1.Size = new Size(48, 20);
-            numericUpDown1.TabIndex = 1;
-            numericUpDown1.ValueChanged += numericUpDown_ValueChanged;
-            numericUpDown1.Validating += numericUpDown1_Validating;
+            nudLane.Location = new Point(75, 4);
+            nudLane.Name = "nudLane";
+            nudLane.Size = new Size(48, 20);
+            nudLane.TabIndex = 1;
+            nudLane.ValueChanged += numericUpDown_ValueChanged;
+            nudLane.Validating += nudLane_Validating;
             // 
             // dateTimePicker1
             // 
@@ -242,8 +242,8 @@ namespace GALRAZO
             tableLayoutPanel1.ResumeLayout(false);
             tableLayoutPanel1.PerformLayout();
             panel1.ResumeLayout(false);
-            ((System.ComponentModel.ISupportInitialize)numericUpDown2).EndInit();
-            ((System.ComponentModel.ISupportInitialize)numericUpDown1).EndInit();
+            ((System.ComponentModel.ISupportInitialize)nudBib).EndInit();
+            ((System.ComponentModel.ISupportInitialize)nudLane).EndInit();
             ((System.ComponentModel.ISupportInitialize)dataGridView1).EndInit();
             ((System.ComponentModel.ISupportInitialize)hitDataBindingSource).EndInit();
             ResumeLayout(false);
@@ -252,9 +252,9 @@ namespace GALRAZO
         #endregion
         private TableLayoutPanel tableLayoutPanel1;
         private Panel panel1;
-        private NumericUpDown numericUpDown1;
+        private NumericUpDown nudLane;
         private DateTimePicker dateTimePicker1;
-        private NumericUpDown numericUpDown2;
+        private NumericUpDown nudBib;
         private DataGridView dataGridView1;
         private BindingSource hitDataBindingSource;
         private DataGridViewTextBoxColumn Start;

@@ -166,8 +166,8 @@ namespace GALRAZO
         {
             lock (datalock)
             {
-                var lane = (int) numericUpDown1.Value;
-                var bib = (int) numericUpDown2.Value;
+                var lane = (int) nudLane.Value;
+                var bib = (int) nudBib.Value;
                 // Zero in either box means no filter on that field.
                 if (lane == 0 && bib == 0)
                 {
@@ -184,27 +184,27 @@ namespace GALRAZO
 
         private void btnClear_Click(object sender, EventArgs e)
         {
-            numericUpDown1.Value = 0;
-            numericUpDown2.Value = 0;
+            nudLane.Value = 0;
+            nudBib.Value = 0;
             // Setting the same value raises no ValueChanged, so the jump is called directly.
             dateTimePicker1.Value = DateTime.Today.AddHours(23).AddMinutes(00).AddSeconds(00);
             dateTimePicker1_ValueChanged(null, null);
         }
 
-        private void numericUpDown1_Validating(object sender, CancelEventArgs e)
+        private void nudLane_Validating(object sender, CancelEventArgs e)
         {
             // An emptied box is set back to 0, the no-filter value.
-            if (numericUpDown1.Text == "")
+            if (nudLane.Text == "")
             {
-                numericUpDown1.Text = "0"; ;
+                nudLane.Text = "0"; ;
             }
         }
 
-        private void numericUpDown2_Validating(object sender, CancelEventArgs e)
+        private void nudBib_Validating(object sender, CancelEventArgs e)
         {
-            if (numericUpDown2.Text == "")
+            if (nudBib.Text == "")
             {
-                numericUpDown2.Text = "0"; ;
+                nudBib.Text = "0"; ;
             }
         }
 

@@ -604,7 +604,7 @@ namespace GALRAZO
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(@"http://localhost:9905/#") { UseShellExecute = true });
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void btnWb_Click(object sender, EventArgs e)
         {
             sendWhiteBalance();
         }
@@ -665,7 +665,7 @@ namespace GALRAZO
         private Panel panel2;
         private Button btnOutputSettings;
         private Panel panel4;
-        private Button button1;
+        private Button btnWb;
         private CheckBox btnPause;
         private Button btnReplay;
         private Panel pnlScroll;
@@ -703,7 +703,7 @@ namespace GALRAZO
             panel2 = new Panel();
             btnOutputSettings = new Button();
             panel4 = new Panel();
-            button1 = new Button();
+            btnWb = new Button();
             btnPause = new CheckBox();
             btnReplay = new Button();
             pnlScroll = new Panel();
@@ -800,7 +800,7 @@ namespace GALRAZO
             flowLayoutPanel1.Controls.Add(panel2);
             flowLayoutPanel1.Controls.Add(btnOutputSettings);
             flowLayoutPanel1.Controls.Add(panel4);
-            flowLayoutPanel1.Controls.Add(button1);
+            flowLayoutPanel1.Controls.Add(btnWb);
             flowLayoutPanel1.Controls.Add(btnPause);
             flowLayoutPanel1.Controls.Add(btnReplay);
             flowLayoutPanel1.Dock = DockStyle.Fill;
@@ -916,18 +916,18 @@ namespace GALRAZO
             panel4.Size = new Size(26, 27);
             panel4.TabIndex = 7;
             // 
-            // button1
+            // btnWb
             // 
-            button1.AutoSize = true;
-            button1.AutoSizeMode = AutoSizeMode.GrowAndShrink;
-            button1.Location = new Point(773, 3);
-            button1.Margin = new Padding(4, 3, 4, 3);
-            button1.Name = "button1";
-            button1.Size = new Size(35, 25);
-            button1.TabIndex = 10;
-            button1.Text = "WB";
-            button1.UseVisualStyleBackColor = true;
-            button1.Click += button1_Click;
+            btnWb.AutoSize = true;
+            btnWb.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+            btnWb.Location = new Point(773, 3);
+            btnWb.Margin = new Padding(4, 3, 4, 3);
+            btnWb.Name = "btnWb";
+            btnWb.Size = new Size(35, 25);
+            btnWb.TabIndex = 10;
+            btnWb.Text = "WB";
+            btnWb.UseVisualStyleBackColor = true;
+            btnWb.Click += btnWb_Click;
             // 
             // btnPause
             // 

@@ -10,15 +10,15 @@ namespace GALRAZO {
         /// </summary>
         private System.ComponentModel.IContainer components = null;
 
-        private System.Windows.Forms.Button button1;
-        private System.Windows.Forms.Button button2;
+        private System.Windows.Forms.Button btnSave;
+        private System.Windows.Forms.Button btnCancel;
         private System.Windows.Forms.GroupBox groupBox2;
         private System.Windows.Forms.NumericUpDown nudTcpPort;
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.GroupBox groupBox3;
         private System.Windows.Forms.TextBox txtNVRIP;
         private System.Windows.Forms.Label label2;
-        private System.Windows.Forms.Button button3;
+        private System.Windows.Forms.Button btnTest;
         private System.Windows.Forms.TextBox txtNVRPass;
         private System.Windows.Forms.Label label6;
         private System.Windows.Forms.TextBox txtNVRUser;
@@ -43,13 +43,13 @@ namespace GALRAZO {
         /// </summary>
         private void InitializeComponent()
         {
-            button1 = new Button();
-            button2 = new Button();
+            btnSave = new Button();
+            btnCancel = new Button();
             groupBox2 = new GroupBox();
             nudTcpPort = new NumericUpDown();
             label1 = new Label();
             groupBox3 = new GroupBox();
-            button3 = new Button();
+            btnTest = new Button();
             txtNVRPass = new TextBox();
             label6 = new Label();
             txtNVRUser = new TextBox();
@@ -61,29 +61,29 @@ namespace GALRAZO {
             groupBox3.SuspendLayout();
             SuspendLayout();
             // 
-            // button1
+            // btnSave
             // 
-            button1.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            button1.Location = new System.Drawing.Point(398, 197);
-            button1.Margin = new Padding(4, 3, 4, 3);
-            button1.Name = "button1";
-            button1.Size = new System.Drawing.Size(88, 27);
-            button1.TabIndex = 27;
-            button1.Text = "Save";
-            button1.UseVisualStyleBackColor = true;
-            button1.Click += btnSave_Click;
+            btnSave.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            btnSave.Location = new System.Drawing.Point(398, 197);
+            btnSave.Margin = new Padding(4, 3, 4, 3);
+            btnSave.Name = "btnSave";
+            btnSave.Size = new System.Drawing.Size(88, 27);
+            btnSave.TabIndex = 27;
+            btnSave.Text = "Save";
+            btnSave.UseVisualStyleBackColor = true;
+            btnSave.Click += btnSave_Click;
             // 
-            // button2
+            // btnCancel
             // 
-            button2.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            button2.Location = new System.Drawing.Point(304, 196);
-            button2.Margin = new Padding(4, 3, 4, 3);
-            button2.Name = "button2";
-            button2.Size = new System.Drawing.Size(88, 27);
-            button2.TabIndex = 28;
-            button2.Text = "Cancel";
-            button2.UseVisualStyleBackColor = true;
-            button2.Click += btnCancel_Click;
+            btnCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            btnCancel.Location = new System.Drawing.Point(304, 196);
+            btnCancel.Margin = new Padding(4, 3, 4, 3);
+            btnCancel.Name = "btnCancel";
+            btnCancel.Size = new System.Drawing.Size(88, 27);
+            btnCancel.TabIndex = 28;
+            btnCancel.Text = "Cancel";
+            btnCancel.UseVisualStyleBackColor = true;
+            btnCancel.Click += btnCancel_Click;
             // 
             // groupBox2
             // 
@@ -122,7 +122,7 @@ namespace GALRAZO {
             // 
             // groupBox3
             // 
-            groupBox3.Controls.Add(button3);
+            groupBox3.Controls.Add(btnTest);
             groupBox3.Controls.Add(txtNVRPass);
             groupBox3.Controls.Add(label6);
             groupBox3.Controls.Add(txtNVRUser);
@@ -138,16 +138,16 @@ namespace GALRAZO {
             groupBox3.TabStop = false;
             groupBox3.Text = "NVR";
             // 
-            // button3
+            // btnTest
             // 
-            button3.Location = new System.Drawing.Point(377, 13);
-            button3.Margin = new Padding(4, 3, 4, 3);
-            button3.Name = "button3";
-            button3.Size = new System.Drawing.Size(88, 27);
-            button3.TabIndex = 30;
-            button3.Text = "Test";
-            button3.UseVisualStyleBackColor = true;
-            button3.Click += button3_Click;
+            btnTest.Location = new System.Drawing.Point(377, 13);
+            btnTest.Margin = new Padding(4, 3, 4, 3);
+            btnTest.Name = "btnTest";
+            btnTest.Size = new System.Drawing.Size(88, 27);
+            btnTest.TabIndex = 30;
+            btnTest.Text = "Test";
+            btnTest.UseVisualStyleBackColor = true;
+            btnTest.Click += btnTest_Click;
             // 
             // txtNVRPass
             // 
@@ -213,8 +213,8 @@ namespace GALRAZO {
             ClientSize = new System.Drawing.Size(502, 236);
             Controls.Add(groupBox3);
             Controls.Add(groupBox2);
-            Controls.Add(button2);
-            Controls.Add(button1);
+            Controls.Add(btnCancel);
+            Controls.Add(btnSave);
             FormBorderStyle = FormBorderStyle.FixedToolWindow;
             Margin = new Padding(4, 3, 4, 3);
             MaximizeBox = false;

@@ -45,7 +45,7 @@ namespace GALRAZO {
         /// Tests whatever is typed in the boxes right now, not the stored settings, and saves
         /// nothing.
         /// </summary>
-        private void button3_Click(object sender, EventArgs e) {
+        private void btnTest_Click(object sender, EventArgs e) {
             // test login
             try {
                 NVRReader.NVRReader.Login(txtNVRIP.Text, txtNVRUser.Text, txtNVRPass.Text);

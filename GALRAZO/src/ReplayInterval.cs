@@ -50,7 +50,7 @@ namespace GALRAZO
 
         private CameraSettings currentSettings;
 
-        private void button1_Click(object sender, EventArgs e)
+        private void btnReplay_Click(object sender, EventArgs e)
         {
             try
             {
@@ -376,7 +376,7 @@ namespace GALRAZO
             this.btnReplay.TabIndex = 8;
             this.btnReplay.Text = "Replay";
             this.btnReplay.UseVisualStyleBackColor = true;
-            this.btnReplay.Click += new EventHandler(this.button1_Click);
+            this.btnReplay.Click += new EventHandler(this.btnReplay_Click);
             // 
             // panel1
             // 

@@ -20,16 +20,16 @@ namespace GALRAZO
             pbPreview = new PictureBox();
             panel2 = new Panel();
             btnSetArea = new Button();
-            button2 = new Button();
+            btnClear = new Button();
             label3 = new Label();
             nudThreshold = new NumericUpDown();
             lblTargetSize = new Label();
             nudTargetSize = new NumericUpDown();
             btnFindTargets = new Button();
-            button1 = new Button();
+            btnCancel = new Button();
             pbTarget = new PictureBox();
             btnNewSnapshot = new Button();
-            btnClose = new Button();
+            btnSave = new Button();
             lblInstruction = new Label();
             pbZoom = new PictureBox();
             txtLastTarget = new TextBox();
@@ -96,16 +96,16 @@ namespace GALRAZO
             panel2.AutoSize = true;
             panel2.AutoSizeMode = AutoSizeMode.GrowAndShrink;
             panel2.Controls.Add(btnSetArea);
-            panel2.Controls.Add(button2);
+            panel2.Controls.Add(btnClear);
             panel2.Controls.Add(label3);
             panel2.Controls.Add(nudThreshold);
             panel2.Controls.Add(lblTargetSize);
             panel2.Controls.Add(nudTargetSize);
             panel2.Controls.Add(btnFindTargets);
-            panel2.Controls.Add(button1);
+            panel2.Controls.Add(btnCancel);
             panel2.Controls.Add(pbTarget);
             panel2.Controls.Add(btnNewSnapshot);
-            panel2.Controls.Add(btnClose);
+            panel2.Controls.Add(btnSave);
             panel2.Controls.Add(lblInstruction);
             panel2.Controls.Add(pbZoom);
             panel2.Controls.Add(txtLastTarget);
@@ -129,16 +129,16 @@ namespace GALRAZO
             btnSetArea.UseVisualStyleBackColor = true;
             btnSetArea.Click += btnSetArea_Click;
             // 
-            // button2
+            // btnClear
             // 
-            button2.Location = new Point(385, 39);
-            button2.Margin = new Padding(4, 3, 4, 3);
-            button2.Name = "button2";
-            button2.Size = new Size(122, 27);
-            button2.TabIndex = 16;
-            button2.Text = "Clear detections (c)";
-            button2.UseVisualStyleBackColor = true;
-            button2.Click += btnClear_Click;
+            btnClear.Location = new Point(385, 39);
+            btnClear.Margin = new Padding(4, 3, 4, 3);
+            btnClear.Name = "btnClear";
+            btnClear.Size = new Size(122, 27);
+            btnClear.TabIndex = 16;
+            btnClear.Text = "Clear detections (c)";
+            btnClear.UseVisualStyleBackColor = true;
+            btnClear.Click += btnClear_Click;
             // 
             // label3
             // 
@@ -192,16 +192,16 @@ namespace GALRAZO
             btnFindTargets.UseVisualStyleBackColor = true;
             btnFindTargets.Click += btnFindTargets_Click;
             // 
-            // button1
+            // btnCancel
             // 
-            button1.Location = new Point(475, 6);
-            button1.Margin = new Padding(4, 3, 4, 3);
-            button1.Name = "button1";
-            button1.Size = new Size(88, 27);
-            button1.TabIndex = 9;
-            button1.Text = "Cancel";
-            button1.UseVisualStyleBackColor = true;
-            button1.Click += button1_Click;
+            btnCancel.Location = new Point(475, 6);
+            btnCancel.Margin = new Padding(4, 3, 4, 3);
+            btnCancel.Name = "btnCancel";
+            btnCancel.Size = new Size(88, 27);
+            btnCancel.TabIndex = 9;
+            btnCancel.Text = "Cancel";
+            btnCancel.UseVisualStyleBackColor = true;
+            btnCancel.Click += btnCancel_Click;
             // 
             // pbTarget
             // 
@@ -227,16 +227,16 @@ namespace GALRAZO
             btnNewSnapshot.UseVisualStyleBackColor = true;
             btnNewSnapshot.Click += btnNewSnapshot_Click;
             // 
-            // btnClose
+            // btnSave
             // 
-            btnClose.Location = new Point(380, 6);
-            btnClose.Margin = new Padding(4, 3, 4, 3);
-            btnClose.Name = "btnClose";
-            btnClose.Size = new Size(88, 27);
-            btnClose.TabIndex = 6;
-            btnClose.Text = "Save";
-            btnClose.UseVisualStyleBackColor = true;
-            btnClose.Click += btnClose_Click;
+            btnSave.Location = new Point(380, 6);
+            btnSave.Margin = new Padding(4, 3, 4, 3);
+            btnSave.Name = "btnSave";
+            btnSave.Size = new Size(88, 27);
+            btnSave.TabIndex = 6;
+            btnSave.Text = "Save";
+            btnSave.UseVisualStyleBackColor = true;
+            btnSave.Click += btnSave_Click;
             // 
             // lblInstruction
             // 
@@ -337,16 +337,16 @@ namespace GALRAZO
         private Label label1;
         private PictureBox pbZoom;
         private Label lblInstruction;
-        private Button btnClose;
+        private Button btnSave;
         private Button btnNewSnapshot;
         private PictureBox pbTarget;
-        private Button button1;
+        private Button btnCancel;
         private Button btnFindTargets;
         private NumericUpDown nudTargetSize;
         private Label lblTargetSize;
         private Label label3;
         private NumericUpDown nudThreshold;
-        private Button button2;
+        private Button btnClear;
         private Button btnSetArea;
     }
 }

@@ -554,7 +554,7 @@ namespace GALRAZO
 
         }
 
-        private void btnClose_Click(object sender, EventArgs e)
+        private void btnSave_Click(object sender, EventArgs e)
         {
             SaveChanges = true;
             Close();
@@ -949,7 +949,7 @@ namespace GALRAZO
             }
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void btnCancel_Click(object sender, EventArgs e)
         {
             SaveChanges = false;
             Close();

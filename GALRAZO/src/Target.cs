@@ -68,7 +68,7 @@ namespace GALRAZO {
 		private Panel panel1;
 		private Button btnRecalibrate;
 		private Button btnWb;
-		private Label label1;
+		private Label lblDisplayMode;
 
 		public Target() {
 			InitializeComponent();
@@ -448,11 +448,11 @@ namespace GALRAZO {
 			}
 		}
 
-		private void button1_Click(object sender, EventArgs e) {
+		private void btnWb_Click(object sender, EventArgs e) {
 			threshold = 0;
 		}
 
-		private void label1_Click(object sender, EventArgs e) {
+		private void lblDisplayMode_Click(object sender, EventArgs e) {
 			var allValues = Enum.GetValues(typeof(DisplayMode)).Cast<DisplayMode>().ToList();
 			// After the last mode, FirstOrDefault yields the default value, Original, so the modes
 			// cycle.
@@ -463,16 +463,16 @@ namespace GALRAZO {
 
 			switch (displaymode) {
 				case DisplayMode.HolesFilled:
-					label1.Text = "F";
+					lblDisplayMode.Text = "F";
 					break;
 				case DisplayMode.Grayscale:
-					label1.Text = "G";
+					lblDisplayMode.Text = "G";
 					break;
 				case DisplayMode.Thresholded:
-					label1.Text = "T";
+					lblDisplayMode.Text = "T";
 					break;
 				case DisplayMode.Original:
-					label1.Text = "O";
+					lblDisplayMode.Text = "O";
 					break;
 				default:
 					break;
@@ -491,7 +491,7 @@ namespace GALRAZO {
 			this.tableLayoutPanel1 = new TableLayoutPanel();
 			this.pbLive = new PictureBox();
 			this.panel1 = new Panel();
-			this.label1 = new Label();
+			this.lblDisplayMode = new Label();
 			this.btnWb = new Button();
 			this.lblLane = new Label();
 			this.btnRecalibrate = new Button();
@@ -541,7 +541,7 @@ namespace GALRAZO {
 			// 
 			this.panel1.AutoSize = true;
 			this.panel1.AutoSizeMode = AutoSizeMode.GrowAndShrink;
-			this.panel1.Controls.Add(this.label1);
+			this.panel1.Controls.Add(this.lblDisplayMode);
 			this.panel1.Controls.Add(this.btnWb);
 			this.panel1.Controls.Add(this.lblLane);
 			this.panel1.Controls.Add(this.btnRecalibrate);
@@ -553,18 +553,18 @@ namespace GALRAZO {
 			this.panel1.Size = new Size(76, 55);
 			this.panel1.TabIndex = 3;
 			// 
-			// label1
+			// lblDisplayMode
 			// 
-			this.label1.AutoSize = true;
-			this.label1.Font = new Font("Consolas", 15.75F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
-			this.label1.Location = new Point(3, 28);
-			this.label1.MinimumSize = new Size(34, 24);
-			this.label1.Name = "label1";
-			this.label1.Size = new Size(34, 24);
-			this.label1.TabIndex = 3;
-			this.label1.Text = "P";
-			this.label1.TextAlign = ContentAlignment.MiddleRight;
-			this.label1.Click += new EventHandler(this.label1_Click);
+			this.lblDisplayMode.AutoSize = true;
+			this.lblDisplayMode.Font = new Font("Consolas", 15.75F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+			this.lblDisplayMode.Location = new Point(3, 28);
+			this.lblDisplayMode.MinimumSize = new Size(34, 24);
+			this.lblDisplayMode.Name = "lblDisplayMode";
+			this.lblDisplayMode.Size = new Size(34, 24);
+			this.lblDisplayMode.TabIndex = 3;
+			this.lblDisplayMode.Text = "P";
+			this.lblDisplayMode.TextAlign = ContentAlignment.MiddleRight;
+			this.lblDisplayMode.Click += new EventHandler(this.lblDisplayMode_Click);
 			// 
 			// btnWb
 			// 
@@ -572,13 +572,13 @@ namespace GALRAZO {
 			this.btnWb.AutoSizeMode = AutoSizeMode.GrowAndShrink;
 			this.btnWb.Location = new Point(40, 30);
 			this.btnWb.Margin = new Padding(0);
-			this.btnWb.Name = "button1";
+			this.btnWb.Name = "btnWb";
 			this.btnWb.Size = new Size(28, 25);
 			this.btnWb.TabIndex = 2;
 			this.btnWb.Text = "W";
 			this.btnWb.UseVisualStyleBackColor = true;
 			this.btnWb.Visible = false;
-			this.btnWb.Click += new EventHandler(this.button1_Click);
+			this.btnWb.Click += new EventHandler(this.btnWb_Click);
 			// 
 			// lblLane
 			// 

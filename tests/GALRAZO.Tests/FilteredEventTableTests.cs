@@ -22,7 +22,7 @@ namespace GALRAZO.Tests
                     table.AddLine(new EventArgsHit { Lane = lane, TargetNumber = 0, Hits = "10100", StartTime = start, Time = start });
                 }
                 var grid = field<DataGridView>(table, "dataGridView1");
-                var lanes = field<NumericUpDown>(table, "numericUpDown1");
+                var lanes = field<NumericUpDown>(table, "nudLane");
                 var all = grid.Rows.Count;
                 grid.CurrentCell = grid.Rows[all - 1].Cells[0];
 
