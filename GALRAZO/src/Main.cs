@@ -200,16 +200,16 @@ namespace GALRAZO
                 reader.CameraConnected += cameraReader_CameraConnected;
                 reader.Start();
 
-                Panel lightpinkPanel = new Panel();
-                lightpinkPanel.Dock = DockStyle.Fill;
-                lightpinkPanel.BackColor = System.Drawing.Color.LightPink;
-                lightpinkPanel.AutoSize = true;
-                lightpinkPanel.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+                Panel statusPanel = new Panel();
+                statusPanel.Dock = DockStyle.Fill;
+                statusPanel.BackColor = System.Drawing.Color.LightPink;
+                statusPanel.AutoSize = true;
+                statusPanel.AutoSizeMode = AutoSizeMode.GrowAndShrink;
                 Label lbl = new Label();
                 lbl.AutoSize = true;
                 lbl.Text = setting.FirstLane + "-" + setting.LastLane + " " + setting.Url;
-                lightpinkPanel.Controls.Add(lbl);
-                tableLayoutPanel2.Controls.Add(lightpinkPanel);
+                statusPanel.Controls.Add(lbl);
+                tableLayoutPanel2.Controls.Add(statusPanel);
             }
         }
 
@@ -392,7 +392,7 @@ namespace GALRAZO
             try
             {
                 var tcpo = new TcpOutput(Settings.Default.TCPPORT);
-                tcpo.Log += so_Log;
+                tcpo.Log += tcpo_Log;
                 tcpo.Start();
                 outputs.Add(tcpo);
             }
@@ -404,7 +404,7 @@ namespace GALRAZO
             try
             {
                 var weso = new LANDAVELOutput(DeviceID);
-                weso.Log += No_Log;
+                weso.Log += weso_Log;
                 outputs.Add(weso);
             }
             catch (Exception ex)
@@ -417,12 +417,12 @@ namespace GALRAZO
             outputters = outputs;
         }
 
-        private void No_Log(object sender, EventArgsT<string> e)
+        private void weso_Log(object sender, EventArgsT<string> e)
         {
             AddLogLine(e.Data);
         }
 
-        private void so_Log(object sender, EventArgsT<string> e)
+        private void tcpo_Log(object sender, EventArgsT<string> e)
         {
             AddLogLine(e.Data);
         }
