@@ -86,23 +86,23 @@ namespace NVRReader
             string rseed = seed.ToString("X");
 
             string base_s = ":" + username + ":" + password;
-            int AESKeySize = 0;
-            int KeySize = 0;
+            int blockSize = 0;
+            int paddedLength = 0;
             int pos = 0;
 
             string code = "";
-            int moduloBitsLength = pk.n.Length;
-            if (moduloBitsLength == 128)
+            int modulusHexLength = pk.n.Length;
+            if (modulusHexLength == 128)
             {
-                AESKeySize = 53;
-                KeySize = 159;
+                blockSize = 53;
+                paddedLength = 159;
             }
-            else if (moduloBitsLength == 256)
+            else if (modulusHexLength == 256)
             {
-                AESKeySize = 117;
-                KeySize = 234;
+                blockSize = 117;
+                paddedLength = 234;
             }
-            int nAmountOfPads = KeySize - base_s.Length;
+            int nAmountOfPads = paddedLength - base_s.Length;
             pos = rseed.Length;
             while(pos < nAmountOfPads)
             {
@@ -114,11 +114,11 @@ namespace NVRReader
             var RSA = new RSACryptoServiceProvider(512);
             RSA.FromXmlString(String.Format("<RSAKeyValue><Modulus>{0}</Modulus><Exponent>{1}</Exponent></RSAKeyValue>", Convert.ToBase64String(pk.nAsByteArray()), Convert.ToBase64String(pk.eAsByteArray())));
             pos = 0;
-            while (pos < KeySize)
+            while (pos < paddedLength)
             {
-                foreach (var i in RSA.Encrypt(Encoding.UTF8.GetBytes(base_s.ToLower().Substring(pos, AESKeySize)).ToArray(), RSAEncryptionPadding.Pkcs1)) 
+                foreach (var i in RSA.Encrypt(Encoding.UTF8.GetBytes(base_s.ToLower().Substring(pos, blockSize)), RSAEncryptionPadding.Pkcs1)) 
                     code += i.ToString("x2");
-                pos += AESKeySize;
+                pos += blockSize;
             }
             return code;
         }
