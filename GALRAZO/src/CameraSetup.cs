@@ -93,9 +93,9 @@ namespace GALRAZO
                     var points = TargetLocations[activeGroup];
                     var move = 1;
                     var list = new List<Point>();
-                    foreach (var pointpoint in points)
+                    foreach (var point in points)
                     {
-                        list.Add(new Point(pointpoint.X - move, pointpoint.Y));
+                        list.Add(new Point(point.X - move, point.Y));
                     }
                     TargetLocations[activeGroup] = list;
                     pbPreview.Refresh();
@@ -109,9 +109,9 @@ namespace GALRAZO
                     // Subtracting -1 moves the group 1 px to the right.
                     var move = -1;
                     var list = new List<Point>();
-                    foreach (var pointpoint in points)
+                    foreach (var point in points)
                     {
-                        list.Add(new Point(pointpoint.X - move, pointpoint.Y));
+                        list.Add(new Point(point.X - move, point.Y));
                     }
                     TargetLocations[activeGroup] = list;
                     pbPreview.Refresh();
@@ -127,9 +127,9 @@ namespace GALRAZO
                     var distance = (double)(points.Last().X - points.First().X + 4) / 4;
                     var list = new List<Point>();
                     var i = 0;
-                    foreach (var pointpoint in points)
+                    foreach (var point in points)
                     {
-                        list.Add(new Point(points.First().X + (int)(distance * i), pointpoint.Y));
+                        list.Add(new Point(points.First().X + (int)(distance * i), point.Y));
                         i++;
                     }
                     TargetLocations[activeGroup] = list;
@@ -145,9 +145,9 @@ namespace GALRAZO
                     var distance = (double)(points.Last().X - points.First().X - 4) / 4;
                     var list = new List<Point>();
                     var i = 0;
-                    foreach (var pointpoint in points)
+                    foreach (var point in points)
                     {
-                        list.Add(new Point(points.First().X + (int)(distance * i), pointpoint.Y));
+                        list.Add(new Point(points.First().X + (int)(distance * i), point.Y));
                         i++;
                     }
                     TargetLocations[activeGroup] = list;
@@ -449,10 +449,9 @@ namespace GALRAZO
                         var h = w / 134 * 34;
                         var l = w / 134 * 16;
                         var r = new Rectangle((int)(settings.TargetLocations[i][0].X - l), (int)(settings.TargetLocations[i][2].Y - h / 2), (int)w, (int)h);
-                        var pf = e.Bitmap.PixelFormat;
                         // Bitmap.Clone throws when the rectangle extends outside the frame, so the
                         // lane's poles must keep the crop inside the image.
-                        var crop = e.Bitmap.Clone(r, pf);
+                        var crop = e.Bitmap.Clone(r, e.Bitmap.PixelFormat);
                         var clone = new Bitmap(crop);
                         crop.Dispose();
                         t.addFrame(clone, e.Time);
@@ -529,8 +528,7 @@ namespace GALRAZO
         bool isOverLineH(Point loc)
         {
             // True within 3 px of the horizontal line.
-            if (Math.Abs(horizontalLineY - loc.Y) >= 3
-                 && Math.Abs(horizontalLineY - loc.Y) >= 3)
+            if (Math.Abs(horizontalLineY - loc.Y) >= 3)
             {
                 return false;
             }
@@ -751,22 +749,22 @@ namespace GALRAZO
                         Settings.TargetLocations.Clear();
                         // Groups are keyed from lastLane downwards, so the leftmost group on
                         // screen gets the highest lane number.
-                        var firstPoleInLane = lastLane;
+                        var lane = lastLane;
                         // Five poles per lane. After each pole x moves 25 cm. After every fifth
                         // pole it also moves leftMargin + gap, so with gap 0 each lane's first
                         // pole sits 5*25 + 14 = 139 cm after the previous one.
                         for (int i = 0; i < (lastLane - firstLane + 1) * 5; i++)
                         {
-                            if (!TargetLocations.ContainsKey(firstPoleInLane))
+                            if (!TargetLocations.ContainsKey(lane))
                             {
-                                TargetLocations.Add(firstPoleInLane, new List<Point>());
+                                TargetLocations.Add(lane, new List<Point>());
                             }
-                            TargetLocations[firstPoleInLane].Add(new Point((int)x, (int)(horizontalLineY / divideFactor)));
+                            TargetLocations[lane].Add(new Point((int)x, (int)(horizontalLineY / divideFactor)));
                             x += this.centerToCenter * add * divideFactor;
                             if ((i + 1) % 5 == 0)
                             {
                                 x += (leftMargin + gap) * add * divideFactor;
-                                firstPoleInLane--;
+                                lane--;
                             }
                         }
                     }
@@ -789,13 +787,13 @@ namespace GALRAZO
                         Settings.TargetLocations.Add(key, new List<Point>());
                     }
                     Settings.TargetLocations[key].Clear();
-                    foreach (var pointpoint in targets.Value)
+                    foreach (var point in targets.Value)
                     {
                         // Converts control coordinates back to image coordinates, e.g. x 500 →
                         // (500 - 144.4) / 0.37 ≈ 961. Every Y is taken from the horizontal line,
                         // so earlier per-lane tilt or vertical tuning in Settings is overwritten.
                         // Only keys present in TargetLocations are rewritten.
-                        Settings.TargetLocations[key].Add(new Point((int)((pointpoint.X - imgDiffWidth) / divideFactor), (int)(horizontalLineY / divideFactor)));
+                        Settings.TargetLocations[key].Add(new Point((int)((point.X - imgDiffWidth) / divideFactor), (int)(horizontalLineY / divideFactor)));
                     }
                 }
             }
@@ -884,9 +882,8 @@ namespace GALRAZO
             if (movingLast != -1)
             {
                 var points = TargetLocations[movingLast];
-                var newDist = loc.X;
                 // Re-spaces the five poles evenly between the first pole and the cursor.
-                var dist = (newDist - points.First().X) / 4.0;
+                var dist = (loc.X - points.First().X) / 4.0;
                 // A cursor left of the first pole is ignored, so the last pole can't pass the
                 // first; returning here also skips the horizontal-line handling below.
                 if (dist < 0)
@@ -895,9 +892,9 @@ namespace GALRAZO
                 }
                 var list = new List<Point>();
                 var i = 0;
-                foreach (var pointpoint in points)
+                foreach (var point in points)
                 {
-                    list.Add(new Point(points.First().X + (int)(dist * i), pointpoint.Y));
+                    list.Add(new Point(points.First().X + (int)(dist * i), point.Y));
                     i++;
                 }
                 TargetLocations[movingLast] = list;
