@@ -45,12 +45,12 @@ namespace GALRAZO
             {
                 if (dataGridView1.Columns[e.ColumnIndex].DataPropertyName == "Start" || dataGridView1.Columns[e.ColumnIndex].DataPropertyName == "Time")
                 {
-                    var TS = e.Value as DateTime?;
+                    var time = e.Value as DateTime?;
                     // A missing or MinValue time shows as an empty cell.
-                    if (TS == null || TS.Value == DateTime.MinValue)
+                    if (time == null || time.Value == DateTime.MinValue)
                         e.Value = "";
                     else
-                        e.Value = TS.Value.ToLongTimeString();
+                        e.Value = time.Value.ToLongTimeString();
                 }
                 else if (dataGridView1.Columns[e.ColumnIndex].DataPropertyName == "HitStatus")
                 {
@@ -79,7 +79,7 @@ namespace GALRAZO
                 {
                     // A copy is changed, since the grid may be reading the list it shows.
                     data = data.ToList();
-                    var d = new HitData()
+                    var row = new HitData()
                     {
                         Bib = 0,
                         HitStatus = e.Hits,
@@ -93,25 +93,21 @@ namespace GALRAZO
 
                     // Among this lane's rows with an active target, the one with the latest start
                     // is replaced in place. Rows with no start sort last.
-                    var dd = data.Where(d => d != null && d.Lane == e.Lane && d.TargetNumber > 0).OrderByDescending(d => d.Start ?? DateTime.MinValue).FirstOrDefault();
-                    if (dd is not null)
+                    var replaced = data.Where(d => d != null && d.Lane == e.Lane && d.TargetNumber > 0).OrderByDescending(d => d.Start ?? DateTime.MinValue).FirstOrDefault();
+                    if (replaced is not null)
                     {
-                        var idx = data.IndexOf(dd);
-                        data.Insert(idx, d);
-                        data.Remove(dd);
+                        var idx = data.IndexOf(replaced);
+                        data.Insert(idx, row);
+                        data.Remove(replaced);
                     }
                     else
                     {
-                        data.Insert(0, d);
+                        data.Insert(0, row);
                     }
 
                     // The new row's start may differ from the replaced one, so the list is sorted
                     // again.
-                    var data1 = data.OrderByDescending(x => x.Start).ToList();
-                    if (data1 is not null)
-                    {
-                        data = data1;
-                    }
+                    data = data.OrderByDescending(x => x.Start).ToList();
                 }
 
                 // Reapplies the current lane and number filter to the new list and refreshes the
@@ -196,7 +192,7 @@ namespace GALRAZO
             // An emptied box is set back to 0, the no-filter value.
             if (nudLane.Text == "")
             {
-                nudLane.Text = "0"; ;
+                nudLane.Text = "0";
             }
         }
 
@@ -204,7 +200,7 @@ namespace GALRAZO
         {
             if (nudBib.Text == "")
             {
-                nudBib.Text = "0"; ;
+                nudBib.Text = "0";
             }
         }
 
