@@ -140,7 +140,7 @@ namespace GALRAZO
         }
 
         private ConcurrentQueue<LiveShooting> liveTransactions = new ConcurrentQueue<LiveShooting>();
-        private AutoResetEvent entliveResetEvent = new AutoResetEvent(false);
+        private AutoResetEvent liveTransactionEvent = new AutoResetEvent(false);
         public LiveShootingController()
         {
             // The worker starts with the controller and runs until Exit; Exit only sets a flag, so
@@ -157,7 +157,7 @@ namespace GALRAZO
                 {
                     // An empty queue waits up to 20 seconds; Send wakes it at once, and the
                     // timeout lets Exiting be rechecked.
-                    entliveResetEvent.WaitOne(20000);
+                    liveTransactionEvent.WaitOne(20000);
                 }
 
                 if (liveTransactions.TryDequeue(out LiveShooting liveShooting))
@@ -218,10 +218,9 @@ namespace GALRAZO
         {
             if (!Active) return;
 
-            LiveShooting liveShootings;
             // Flaps inverts the hit string by swapping through a placeholder, so "1100" becomes
             // "0011".
-            var ls = new LiveShooting
+            var liveShooting = new LiveShooting
             {
                 Flaps = hit.Hits.Replace('1', '#').Replace('0', '1').Replace('#', '0'),
                 Lane = hit.Lane,
@@ -234,12 +233,11 @@ namespace GALRAZO
                 ShotOrder = string.Empty
             };
 
-            liveShootings = ls;
             // Results with TargetNumber 0 are never queued.
-            if (liveShootings.Done) return;
+            if (liveShooting.Done) return;
 
-            liveTransactions.Enqueue(liveShootings);
-            entliveResetEvent.Set();
+            liveTransactions.Enqueue(liveShooting);
+            liveTransactionEvent.Set();
         }
 
         public void Stop()
