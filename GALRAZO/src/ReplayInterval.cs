@@ -71,7 +71,7 @@ namespace GALRAZO
                 dtpFrom.Enabled = false;
                 dtpTo.Enabled = false;
 
-                Task.Factory.StartNew((Action)(() =>
+                Task.Factory.StartNew(() =>
                 {
                     string tempfile = null;
                     var file = this.currentSettings.Url;
@@ -151,7 +151,7 @@ namespace GALRAZO
                         }));
                     }
 
-                }));
+                });
             }
             catch (Exception ex)
             {
@@ -165,7 +165,7 @@ namespace GALRAZO
             // Called from the worker thread; re-enters itself on the UI thread.
             if (lblProgress.InvokeRequired)
             {
-                lblProgress.Invoke(new MethodInvoker((Action)(() => setProgress(percent, task))));
+                lblProgress.Invoke(new MethodInvoker(() => setProgress(percent, task)));
                 return;
             }
             lblProgress.Text = task;
@@ -179,16 +179,16 @@ namespace GALRAZO
             for (int lane = settings.LastLane; lane >= settings.FirstLane; lane--)
             {
                 // Needs LastLane - FirstLane + 1 targets, as built by addCamera from FirstLane up.
-                var target = targets[(lane - settings.FirstLane)];
+                var target = targets[lane - settings.FirstLane];
 
                 // A failed lane is skipped for the rest of the run.
                 if (target.Failed)
                     continue;
-                var p = settings.TargetLocations[lane].First();
-                var p2 = settings.TargetLocations[lane].Last();
+                var leftPoint = settings.TargetLocations[lane].First();
+                var rightPoint = settings.TargetLocations[lane].Last();
                 // Scales the span between the first and last calibration points by 134/102. Points
                 // 102 px apart give width 134, height 34 and halffoot 16.
-                double width = (p2.X - p.X) / 102d * 134;
+                double width = (rightPoint.X - leftPoint.X) / 102d * 134;
                 double height = width / 134 * 34;
                 double halffoot = (width / 134) * 16;
                 try
@@ -197,8 +197,7 @@ namespace GALRAZO
                     // first point and is centred vertically on the third point.
                     var rect = new Rectangle((int)(settings.TargetLocations[lane][0].X - halffoot),
                         (int)(settings.TargetLocations[lane][2].Y - (height / 2)), (int)width, (int)height);
-                    var pixelformat = e.Bitmap.PixelFormat;
-                    using (var crop = e.Bitmap.Clone(rect, pixelformat))
+                    using (var crop = e.Bitmap.Clone(rect, e.Bitmap.PixelFormat))
                     using (var bmp = new Bitmap(crop))
                     {
                         target.addFrame(bmp, e.Time, new Point(rect.Left, rect.Top));
