@@ -155,13 +155,13 @@ namespace GALRAZO {
                 if (t.Failed) {
                     continue;
                 }
-                var topLeftPoint = settings.TargetLocations[lane].First();
-                var bottomRightPoint = settings.TargetLocations[lane].Last();
+                var leftPoint = settings.TargetLocations[lane].First();
+                var rightPoint = settings.TargetLocations[lane].Last();
 
                 // Example: target points 102 px apart give width 134 and height 34. The crop
-                // starts 16 px left of the top-left X and is centred on the Y of the third
+                // starts 16 px left of the first point's X and is centred on the Y of the third
                 // location point.
-                double diff = bottomRightPoint.X - topLeftPoint.X;
+                double diff = rightPoint.X - leftPoint.X;
                 // compensate for background by extending target rendering area by background width and height, this is hardcoded and needs to changed if background is changed
                 double width = diff / 102.0 * 134.0; // primatimes width is 134
                 double height = width / 134.0 * 34.0; // primatimes height is 34
@@ -171,16 +171,15 @@ namespace GALRAZO {
                 try {
                     // Clone throws when the rectangle leaves the frame. The lane is then marked
                     // Failed and skipped for the rest of this replay.
-                    var t2r = new System.Drawing.Rectangle((int)(topLeftPoint.X - xOffset), (int)(settings.TargetLocations[lane][2].Y - height / 2.0), (int)width, (int)height);
+                    var rect = new System.Drawing.Rectangle((int)(leftPoint.X - xOffset), (int)(settings.TargetLocations[lane][2].Y - height / 2.0), (int)width, (int)height);
 
-                    System.Drawing.Imaging.PixelFormat dstfmt = e.Bitmap.PixelFormat;
-                    var crop = e.Bitmap.Clone(t2r, dstfmt);
+                    var crop = e.Bitmap.Clone(rect, e.Bitmap.PixelFormat);
                     var cloned = new System.Drawing.Bitmap(crop);
                     crop.Dispose();
 
                     // cloned is disposed right after this call, so anything the target keeps
                     // beyond it needs its own copy.
-                    t.addFrame(cloned, e.Time, new System.Drawing.Point(t2r.Left, t2r.Top));
+                    t.addFrame(cloned, e.Time, new System.Drawing.Point(rect.Left, rect.Top));
                     cloned.Dispose();
                 } catch (Exception ex) {
                     AddLogLine(string.Format("Error reading data for lane {0}, have viewing window changed? {1}\r\nRECALIBRATE", lane, ex));
