@@ -26,7 +26,7 @@ namespace GALRAZO
         /// <summary>
         /// Hit area of the All badge, fixed at the top left of the preview.
         /// </summary>
-        private Rectangle circA = new Rectangle(5, 5, 50, 50);
+        private Rectangle allCircle = new Rectangle(5, 5, 50, 50);
         private Point picturePoint;
         private Rectangle targetRect;
         private bool cantCloseUncalibrated;
@@ -181,13 +181,13 @@ namespace GALRAZO
                         if (IsConfigured)
                         {
                             var brush = allSelected ? System.Drawing.Brushes.Orange : System.Drawing.Brushes.Red;
-                            e.Graphics.FillEllipse(brush, circA);
-                            e.Graphics.DrawArc(p, circA, 0, 360);
+                            e.Graphics.FillEllipse(brush, allCircle);
+                            e.Graphics.DrawArc(p, allCircle, 0, 360);
                             using (StringFormat fmt = new StringFormat())
                             {
                                 fmt.LineAlignment = StringAlignment.Center;
                                 fmt.Alignment = StringAlignment.Center;
-                                e.Graphics.DrawString("All", fnt, System.Drawing.Brushes.White, circA, fmt);
+                                e.Graphics.DrawString("All", fnt, System.Drawing.Brushes.White, allCircle, fmt);
                             }
                         }
                     }
@@ -201,12 +201,11 @@ namespace GALRAZO
                     {
                         var start = item.Value.First();
                         var stop = item.Value.Last();
-                        var cmdSz = stop.X - start.X;
-                        var cmdHeight = stop.Y - start.Y;
+                        var span = stop.X - start.X;
 
                         // The frame extends 16% of the lane's X span left and right, and 18% of
                         // the same span up and down. A span of 400 gives 64 px and 72 px.
-                        e.Graphics.DrawRectangle(p, start.X - cmdSz * 0.16f, start.Y - cmdSz * 0.18f, stop.X + cmdSz * 0.16f - (start.X - cmdSz * 0.16f), stop.Y + cmdSz * 0.18f - (start.Y - cmdSz * 0.18f));
+                        e.Graphics.DrawRectangle(p, start.X - span * 0.16f, start.Y - span * 0.18f, stop.X + span * 0.16f - (start.X - span * 0.16f), stop.Y + span * 0.18f - (start.Y - span * 0.18f));
                         foreach(var t in item.Value)
                         {
                             e.Graphics.DrawLine(p, t.X - 5, t.Y - 5, t.X + 5, t.Y + 5);
@@ -344,7 +343,7 @@ namespace GALRAZO
 
             // The All badge needs every lane calibrated, because the group moves read every lane's
             // five points.
-            if (circA.Contains(coordinates) && IsConfigured)
+            if (allCircle.Contains(coordinates) && IsConfigured)
             {
                 SelectedLane = 0;
                 Rightmost = Leftmost = Point.Empty;
@@ -517,11 +516,11 @@ namespace GALRAZO
                 return;
             }
 
-            var firstX = Settings.TargetLocations[SelectedLane].First();
-            var lastX = Settings.TargetLocations[SelectedLane].Last();
+            var first = Settings.TargetLocations[SelectedLane].First();
+            var last = Settings.TargetLocations[SelectedLane].Last();
             // The crop is scaled from the span between the outer targets. A span of 408 gives a
             // crop 536 wide and 136 high, starting 64 px left of point 0.
-            double width = (lastX.X - firstX.X) / 102d * 134d;
+            double width = (last.X - first.X) / 102d * 134d;
             double height = width / 134f * 34f;
             double extra = width / 134d * 16d;
             try
@@ -530,9 +529,7 @@ namespace GALRAZO
                 // The crop is centered vertically on the middle target.
                 Rectangle rect = new Rectangle((int)(Settings.TargetLocations[SelectedLane][0].X - extra), (int)(Settings.TargetLocations[SelectedLane][2].Y - height / 2d), (int)width, (int)height);
                 targetRect = new(rect.Location, rect.Size);
-                PixelFormat fmt = img.PixelFormat;
-
-                var crop = img.Clone(rect, fmt);
+                var crop = img.Clone(rect, img.PixelFormat);
                 var bmp = new Bitmap(crop);
                 crop.Dispose();
                 pbTarget.Image?.Dispose();
