@@ -51,7 +51,7 @@ namespace GALRAZO
             panelTop.Controls.Add(eventTable);
 
             settings = new List<CameraSettings>();
-            readers = new Dictionary<ICameraReader, GALRAZO.Camera.CameraSettings>();
+            readers = new Dictionary<ICameraReader, CameraSettings>();
 
             SQLiteDS.Init();
             // The flag is checked every 5 seconds, so the loop can outlive closing by up to that
@@ -83,7 +83,7 @@ namespace GALRAZO
             OpenSettings();
         }
 
-        private void addCamera(GALRAZO.Camera.CameraSettings settings)
+        private void addCamera(CameraSettings settings)
         {
             pnlScroll.SuspendLayout();
             btnSaveCameras.Enabled = true;
@@ -317,8 +317,7 @@ namespace GALRAZO
                                 // rectangle leaves the frame, which the catch below treats as a
                                 // moved view.
                                 Rectangle rect = new Rectangle((int)(setting.TargetLocations[lane][0].X - imageWidthAdd), (int)(setting.TargetLocations[lane][2].Y - imageHeight / 2.0), (int)imageWidth, (int)imageHeight);
-                                var pixelf = e.Bitmap.PixelFormat;
-                                var crop = e.Bitmap.Clone(rect, pixelf);
+                                var crop = e.Bitmap.Clone(rect, e.Bitmap.PixelFormat);
                                 var bmp = new Bitmap(crop);
                                 crop.Dispose();
                                 target.addFrame(bmp, e.Time, new Point(rect.Left, rect.Top));
@@ -458,7 +457,7 @@ namespace GALRAZO
                 {
                     var text = File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "GALRAZO.GALRAZO"));
                     // Loaded cameras are appended to the current ones, not swapped in.
-                    foreach (var cs in GALRAZO.Camera.CameraSettings.buildFromJSON(text))
+                    foreach (var cs in CameraSettings.buildFromJSON(text))
                         addCamera(cs);
                 }
             }
@@ -518,7 +517,7 @@ namespace GALRAZO
             if (openFileDialog1.ShowDialog() == DialogResult.OK)
             {
                 var text = File.ReadAllText(openFileDialog1.FileName);
-                foreach (var cs in GALRAZO.Camera.CameraSettings.buildFromJSON(text))
+                foreach (var cs in CameraSettings.buildFromJSON(text))
                     addCamera(cs);
             }
         }
@@ -533,7 +532,7 @@ namespace GALRAZO
             CamerasSetup setup = new CamerasSetup();
             setup.WindowState = FormWindowState.Maximized;
             // The dialog gets a copy of the list, so cancelling leaves the current cameras intact.
-            setup.SetSettings(new List<GALRAZO.Camera.CameraSettings>(settings));
+            setup.SetSettings(new List<CameraSettings>(settings));
             setup.ShowDialog();
 
             if (setup.SaveChanges)
