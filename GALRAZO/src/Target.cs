@@ -119,7 +119,7 @@ namespace GALRAZO {
 
 								// Inverting before the closing and again after it turns the
 								// closing into an opening of the bright areas. A bright region
-								// survives only where a fct by fct square fits inside it, so small
+								// survives only where a kernelSize by kernelSize square fits inside it, so small
 								// specks drop out.
 								CvInvoke.BitwiseNot(thresholded, thresholded);
 
@@ -127,12 +127,12 @@ namespace GALRAZO {
 								// The kernel side is 15% of the frame height, rounded up and made
 								// odd so the centred anchor (-1,-1) sits on a pixel. For example,
 								// height 100 gives 15, and height 120 gives 18, which becomes 19.
-								var fct = (int)Math.Ceiling(fat.Frame.Height * 0.15);
-								if (fct % 2 == 0) fct++;
+								var kernelSize = (int)Math.Ceiling(fat.Frame.Height * 0.15);
+								if (kernelSize % 2 == 0) kernelSize++;
 
-								var fes = CvInvoke.GetStructuringElement(ElementShape.Rectangle, new Size(fct, fct), new Point(-1, -1));
+								var kernel = CvInvoke.GetStructuringElement(ElementShape.Rectangle, new Size(kernelSize, kernelSize), new Point(-1, -1));
 								using (var holesFilled = new Image<Gray, byte>(thresholded.Width, thresholded.Height)) {
-									CvInvoke.MorphologyEx(thresholded, holesFilled, MorphOp.Close, fes, new Point(-1, -1), 1, BorderType.Default, default);
+									CvInvoke.MorphologyEx(thresholded, holesFilled, MorphOp.Close, kernel, new Point(-1, -1), 1, BorderType.Default, default);
 
 									CvInvoke.BitwiseNot(holesFilled, holesFilled);
 									if (displaymode == DisplayMode.HolesFilled) show = holesFilled.ToBitmap();
