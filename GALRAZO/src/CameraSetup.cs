@@ -24,7 +24,7 @@ namespace GALRAZO
         private string VASTServer = "127.0.0.1";
         private string Reader = "AForge";
 
-        public GALRAZO.Camera.CameraSettings Settings
+        public CameraSettings Settings
         {
             // Writes the form's current values into the same settings instance and returns it.
             // Settings.TargetLocations is therefore the shared dictionary that the fine-tune
@@ -52,8 +52,8 @@ namespace GALRAZO
         double leftMargin = 14;
         double rightMargin = 14;
 
-        private GALRAZO.Camera.CameraSettings settings;
-        private GALRAZO.Camera.ICameraReader cameraReader;
+        private CameraSettings settings;
+        private ICameraReader cameraReader;
         private Point picturePoint;
         private volatile bool closing;
         public Point RightMostTarget { get; set; }
@@ -67,7 +67,7 @@ namespace GALRAZO
         {
             InitializeComponent();
             TargetLocations = new Dictionary<int, List<Point>>();
-            settings = new GALRAZO.Camera.CameraSettings();
+            settings = new CameraSettings();
 
             // The horizontal line starts halfway down the preview control's initial height.
             horizontalLineY = pbPreview.Height / 2;
@@ -555,8 +555,8 @@ namespace GALRAZO
                 return coordinates;
 
             // Test for horizontal image padding
-            float imageAspect = (float)img.Width / (float)img.Height;
-            float controlAspect = (float)cont.Width / (float)cont.Height;
+            float imageAspect = (float)img.Width / img.Height;
+            float controlAspect = (float)cont.Width / cont.Height;
             float newX = coordinates.X;
             float newY = coordinates.Y;
             if (imageAspect > controlAspect)
@@ -564,9 +564,9 @@ namespace GALRAZO
                 // This means that we are limited by width, 
                 // meaning the image fills up the whole control, which
                 // height can actually be larger than the image itself.
-                float ratioWidthToImage = (float)img.Width / (float)cont.Width;
+                float ratioWidthToImage = (float)img.Width / cont.Width;
                 newX *= ratioWidthToImage;
-                float ratioHeightToControl = (float)cont.Width / (float)img.Width;
+                float ratioHeightToControl = (float)cont.Width / img.Width;
                 float blackSpace = ratioHeightToControl * img.Height;
                 float blackSpaceEachSide = (cont.Height - blackSpace);
                 blackSpaceEachSide /= 2.0f;
@@ -578,9 +578,9 @@ namespace GALRAZO
                 // This means that we are limited by height, 
                 // meaning the image fills up the whole control, which
                 // width can actually be larger than the image itself.
-                float ratioHeightToImage = (float)img.Height / (float)cont.Height;
+                float ratioHeightToImage = (float)img.Height / cont.Height;
                 newY *= ratioHeightToImage;
-                float ratioWidthToControl = (float)cont.Height / (float)img.Height;
+                float ratioWidthToControl = (float)cont.Height / img.Height;
                 float blackSpace = ratioWidthToControl * img.Width;
                 // Only horizontal padding is reported; diffWidth stays 0 when the image fills the
                 // width.
@@ -918,7 +918,7 @@ namespace GALRAZO
             }
         }
 
-        internal void LoadSettings(GALRAZO.Camera.CameraSettings cameraSettings)
+        internal void LoadSettings(CameraSettings cameraSettings)
         {
             this.settings = cameraSettings;
             this.firstLane = settings.FirstLane;

@@ -98,9 +98,9 @@ namespace GALRAZO {
 				Bitmap frame = null;
 				if (frameQueue.TryDequeue(out fat)) {
 					try {
-						frame = fat.Frame.CopyToNewBPP(System.Drawing.Imaging.PixelFormat.Format32bppRgb);
+						frame = fat.Frame.CopyToNewBPP(PixelFormat.Format32bppRgb);
 
-						if (displaymode == DisplayMode.Original) show = frame.CopyToNewBPP(System.Drawing.Imaging.PixelFormat.Format32bppRgb);
+						if (displaymode == DisplayMode.Original) show = frame.CopyToNewBPP(PixelFormat.Format32bppRgb);
 
 						using (var image = fat.Frame.ToImage<Bgr, byte>().Convert<Gray, byte>()) {
 							if (displaymode == DisplayMode.Grayscale) show = image.ToBitmap();
@@ -178,7 +178,7 @@ namespace GALRAZO {
 											// Hits is one digit per spot, for example "10100" when
 											// spots 1 and 3 are hit.
 											eah.Hits = string.Join("", hits.Select(h => h ? "1" : "0"));
-											eah.Picture = frame.CopyToNewBPP(System.Drawing.Imaging.PixelFormat.Format32bppRgb);
+											eah.Picture = frame.CopyToNewBPP(PixelFormat.Format32bppRgb);
 											eah.VASTServer = VASTServer;
 											eah.VASTCameraID = VASTCameraID;
 											eah.StartTime = LastStart.Value;
@@ -214,7 +214,7 @@ namespace GALRAZO {
 							if (nmbrBlack == 5 && hits.Contains(true)) {
 								EventArgsHit eah = new EventArgsHit { Lane = lane, TargetNumber = 0, Time = fat.Time };
 								eah.Hits = string.Join("", hits.Select(h => h ? "1" : "0"));
-								eah.Picture = lastHitPic.CopyToNewBPP(System.Drawing.Imaging.PixelFormat.Format32bppRgb);
+								eah.Picture = lastHitPic.CopyToNewBPP(PixelFormat.Format32bppRgb);
 								eah.VASTServer = VASTServer;
 								eah.VASTCameraID = VASTCameraID;
 								eah.StartTime = LastStart.Value;
@@ -372,8 +372,8 @@ namespace GALRAZO {
 			if (prevFat != null) {
 				// These ratios map image pixels to control pixels inside the zoom letterbox. For
 				// example, a 200x100 image in a 300x300 box gives diffHeight 75 and ratios of 1.5.
-				var xRatio = ((float)pbLive.Width - diffWidth * 2) / (float)pbLive.Image.Width;
-				var yRatio = ((float)pbLive.Height - diffHeight * 2) / (float)pbLive.Image.Height;
+				var xRatio = (pbLive.Width - diffWidth * 2) / pbLive.Image.Width;
+				var yRatio = (pbLive.Height - diffHeight * 2) / pbLive.Image.Height;
 				using (Pen pen = new Pen(Color.Red, 1f))
 					foreach(Point tl in TargetLocations) {
 						int x = (int)((tl.X - prevFat.TopLeft.X) * xRatio);
@@ -396,32 +396,32 @@ namespace GALRAZO {
 			if (cont.Width == 0 || cont.Height == 0 || img.Width == 0 || img.Height == 0) return coordinates;
 
 
-			float imageRatio = (float)img.Width / (float)img.Height;             // image W:H ratio
-			float containerRatio = (float)cont.Width / (float)cont.Height;       // container W:H ratio
+			float imageRatio = (float)img.Width / img.Height;             // image W:H ratio
+			float containerRatio = (float)cont.Width / cont.Height;       // container W:H ratio
 
 			float x = coordinates.X;
 			float y = coordinates.Y;
 
 			if (imageRatio > containerRatio) {
 				// Horizontal image
-				float scale = (float)img.Width / (float)cont.Width;
+				float scale = (float)img.Width / cont.Width;
 				x *= scale;
 				//adjust for vertical compression gaps
-				float realHeight = (float)cont.Width / (float)img.Width * img.Height;
+				float realHeight = (float)cont.Width / img.Width * img.Height;
 				diffHeight = cont.Height - realHeight;
 				diffHeight = diffHeight / 2;
 				y = y - (float)diffHeight;
-				y = y / (float)((float)cont.Width / (float)img.Width);
+				y = y / ((float)cont.Width / img.Width);
 			} else {
 				// Portrait or square image
-				float scale = (float)img.Height / (float)cont.Height;
+				float scale = (float)img.Height / cont.Height;
 				y *= scale;
 				//adjust for horizontal compression gaps
-				float realWidth = (float)cont.Height / (float)img.Height * img.Width;
+				float realWidth = (float)cont.Height / img.Height * img.Width;
 				diffWidth = cont.Width - realWidth;
 				diffWidth = diffWidth / 2;
 				x = x - (float)diffWidth;
-				x = x / (float)((float)cont.Height / (float)img.Height);
+				x = x / ((float)cont.Height / img.Height);
 			}
 
 			return new Point((int)x, (int)y);
