@@ -32,9 +32,9 @@ namespace GALRAZO
             btnSave = new Button();
             lblInstruction = new Label();
             pbZoom = new PictureBox();
-            txtLastTarget = new TextBox();
+            txtLastLane = new TextBox();
             label2 = new Label();
-            txtFirstTarget = new TextBox();
+            txtFirstLane = new TextBox();
             label1 = new Label();
             tableLayoutPanel1.SuspendLayout();
             panel1.SuspendLayout();
@@ -108,9 +108,9 @@ namespace GALRAZO
             panel2.Controls.Add(btnSave);
             panel2.Controls.Add(lblInstruction);
             panel2.Controls.Add(pbZoom);
-            panel2.Controls.Add(txtLastTarget);
+            panel2.Controls.Add(txtLastLane);
             panel2.Controls.Add(label2);
-            panel2.Controls.Add(txtFirstTarget);
+            panel2.Controls.Add(txtFirstLane);
             panel2.Controls.Add(label1);
             panel2.Dock = DockStyle.Fill;
             panel2.Location = new Point(4, 3);
@@ -263,14 +263,14 @@ namespace GALRAZO
             pbZoom.TabStop = false;
             pbZoom.Paint += pbZoom_Paint;
             // 
-            // txtLastTarget
+            // txtLastLane
             // 
-            txtLastTarget.Location = new Point(179, 8);
-            txtLastTarget.Margin = new Padding(4, 3, 4, 3);
-            txtLastTarget.Name = "txtLastTarget";
-            txtLastTarget.Size = new Size(39, 23);
-            txtLastTarget.TabIndex = 3;
-            txtLastTarget.TextChanged += txtLastTarget_TextChanged;
+            txtLastLane.Location = new Point(179, 8);
+            txtLastLane.Margin = new Padding(4, 3, 4, 3);
+            txtLastLane.Name = "txtLastLane";
+            txtLastLane.Size = new Size(39, 23);
+            txtLastLane.TabIndex = 3;
+            txtLastLane.TextChanged += txtLastLane_TextChanged;
             // 
             // label2
             // 
@@ -282,14 +282,14 @@ namespace GALRAZO
             label2.TabIndex = 2;
             label2.Text = "Last lane";
             // 
-            // txtFirstTarget
+            // txtFirstLane
             // 
-            txtFirstTarget.Location = new Point(71, 8);
-            txtFirstTarget.Margin = new Padding(4, 3, 4, 3);
-            txtFirstTarget.Name = "txtFirstTarget";
-            txtFirstTarget.Size = new Size(39, 23);
-            txtFirstTarget.TabIndex = 1;
-            txtFirstTarget.TextChanged += txtFirstTarget_TextChanged;
+            txtFirstLane.Location = new Point(71, 8);
+            txtFirstLane.Margin = new Padding(4, 3, 4, 3);
+            txtFirstLane.Name = "txtFirstLane";
+            txtFirstLane.Size = new Size(39, 23);
+            txtFirstLane.TabIndex = 1;
+            txtFirstLane.TextChanged += txtFirstLane_TextChanged;
             // 
             // label1
             // 
@@ -331,9 +331,9 @@ namespace GALRAZO
         private Panel panel1;
         private PictureBox pbPreview;
         private Panel panel2;
-        private TextBox txtLastTarget;
+        private TextBox txtLastLane;
         private Label label2;
-        private TextBox txtFirstTarget;
+        private TextBox txtFirstLane;
         private Label label1;
         private PictureBox pbZoom;
         private Label lblInstruction;

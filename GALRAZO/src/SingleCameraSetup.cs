@@ -234,12 +234,12 @@ namespace GALRAZO
             return new Rectangle((int)target[2].Center.X - 25, (int)(target[2].Center.Y + 50), 50, 50);
         }
 
-        private void txtFirstTarget_TextChanged(object sender, EventArgs e)
+        private void txtFirstLane_TextChanged(object sender, EventArgs e)
         {
             // Text that fails to parse is ignored, so the last valid lane number stays.
             try
             {
-                Settings.FirstLane = int.Parse(txtFirstTarget.Text);
+                Settings.FirstLane = int.Parse(txtFirstLane.Text);
                 setupCircles();
             }
             catch (Exception ex)
@@ -322,11 +322,11 @@ namespace GALRAZO
             pbPreview.Invalidate();
         }
 
-        private void txtLastTarget_TextChanged(object sender, EventArgs e)
+        private void txtLastLane_TextChanged(object sender, EventArgs e)
         {
             try
             {
-                Settings.LastLane = int.Parse(txtLastTarget.Text);
+                Settings.LastLane = int.Parse(txtLastLane.Text);
                 setupCircles();
             }
             catch (Exception ex)
@@ -565,18 +565,18 @@ namespace GALRAZO
         {
             cantCloseUncalibrated = true;
             layoutCirclesOnFrame = true;
-            txtFirstTarget.Enabled = false;
-            txtFirstTarget.Text = Settings.FirstLane.ToString();
-            txtLastTarget.Enabled = false;
-            txtLastTarget.Text = Settings.LastLane.ToString();
+            txtFirstLane.Enabled = false;
+            txtFirstLane.Text = Settings.FirstLane.ToString();
+            txtLastLane.Enabled = false;
+            txtLastLane.Text = Settings.LastLane.ToString();
         }
 
         private void SingleCameraSetup_Shown(object sender, EventArgs e)
         {
             // This starts as false, so closing by any route but Save counts as cancelling.
             SaveChanges = false;
-            txtFirstTarget.Text = Settings.FirstLane.ToString();
-            txtLastTarget.Text = Settings.LastLane.ToString();
+            txtFirstLane.Text = Settings.FirstLane.ToString();
+            txtLastLane.Text = Settings.LastLane.ToString();
             detectedTargets = [];
             allDetectedCircles = [];
             pbPreview.Invalidate();
